@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnionUltils;
+
+/// <summary>
+/// Has no members.
+/// </summary>
+public class GoogleMultiplayerListener : MonoBehaviour
+{
+
+}

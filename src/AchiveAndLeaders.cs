@@ -51,7 +51,7 @@ public class AchiveAndLeaders : ScriptableObject
         PlayerCollection = new UserCompact[LocalPlayerCollection.Length];
         for (int i = 0; i < PlayerCollection.Length; i++)
         {
-            PlayerCollection[i] = new UserCompact(Universal.Translate(LocalPlayerCollection[i].name), LocalPlayerCollection[i].kills, LocalPlayerCollection[i].deads, LocalPlayerCollection[i].points ,LocalPlayerCollection[i].itsMY);
+            PlayerCollection[i] = new UserCompact(Universal.Translate(LocalPlayerCollection[i].name), LocalPlayerCollection[i].points, LocalPlayerCollection[i].kills, LocalPlayerCollection[i].deads, LocalPlayerCollection[i].itsMY);
         }
     }
     public static void UpdateDataCollection()

@@ -183,8 +183,8 @@ public class MultiplayerGameSearchingVisual : MonoBehaviour
     /// </summary>
     void MoveToOnlineScene()
     {
-        // Ignored while LoadControl reports the Menu scene as current.
-        if (LoadControl.currentLevel != CurrentScene.Menu)
+        // Ignored once LoadControl reports the Game scene as current.
+        if (LoadControl.currentLevel != LoadControl.GameStateLevel.Game)
         {
             UniversalData.networkMode = NetworkMode.Online;
             Menu_Manager.SHOW_LOADING();
@@ -199,7 +199,7 @@ public class MultiplayerGameSearchingVisual : MonoBehaviour
     /// </summary>
     void MoveToOnline()
     {
-        if (LoadControl.currentLevel != CurrentScene.Menu)
+        if (LoadControl.currentLevel != LoadControl.GameStateLevel.Game)
         {
             // When the local clock ends, the game loads against a random bot in OfflineSerch mode.
             UniversalData.CurrentBot = Bots.GetRandBot;

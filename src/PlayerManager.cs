@@ -66,6 +66,8 @@ public class PlayerManager : MonoBehaviour
         }
 
         currentTime = timeGame;
+        if (NetworkingUnion.IsOnline) UniversalAnalytics.StartMultiGame();
+        else UniversalAnalytics.StartSingleGame();
 
         mainPlayer.playerData.nickName = NetworkingUnion.Instance.NetworkName;
 

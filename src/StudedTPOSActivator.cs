@@ -19,7 +19,7 @@ public class StudedTPOSActivator : MonoBehaviour {
 
             // Returning here leaves MenuLoaded unchanged, so calibration still runs on the first
             // real menu.
-            if (LoadControl.currentLevel == Levels.Loader) return;
+            if (LoadControl.currentLevel == LoadControl.GameStateLevel.Awake) return;
 
             if (LoadControl.MenuLoaded)
             {
@@ -40,7 +40,7 @@ public class StudedTPOSActivator : MonoBehaviour {
     public void ComplateCollebration()
     {
         // The loader level never shows the menu.
-        if (LoadControl.currentLevel == Levels.Loader) return;
+        if (LoadControl.currentLevel == LoadControl.GameStateLevel.Awake) return;
 
         MenuObj.SetActive(true);
         MenuUniversalController.ShowTarget();

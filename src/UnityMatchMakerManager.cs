@@ -59,7 +59,7 @@ public class UnityMatchMakerManager : NetworkManager
 		NetworkServer.Destroy(changer);
 	}
 
-	public override void OnServerRemovePlayer(NetworkConnection conn, PlayerController player)
+	public override void OnServerRemovePlayer(NetworkConnection conn, UnityEngine.Networking.PlayerController player)
 	{
 		if (onPlayerDisconnect != null)
 		{

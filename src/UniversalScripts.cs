@@ -18,6 +18,7 @@ public static class Universal
     /// Order is 0, 180, -90, 90 degrees around Y, so an index into this array picks that facing.
     /// </summary>
     public static Quaternion[] SpauteRotation = new Quaternion[] { q0, q180, q_90, q90 };
+    public static WaitForSeconds oneSec = new WaitForSeconds(1);
 
     /// <summary>
     /// Maps a negative ID back to a zero-based index: -1 gives 0, -2 gives 1. Non-negative IDs pass
@@ -551,7 +552,7 @@ public class BooleanTree
                 haveWin = true;
             }
             if (parent.next[i].val != ActionState.forward) valOpend = false;
-            ReOpenBots(parent.next[i], targetId, haveWin);
+            haveWin = ReOpenBots(parent.next[i], targetId, haveWin);
         }
         // This check runs after the children are processed, so changes made in this pass count.
         if (valOpend && parent.val == ActionState.none)

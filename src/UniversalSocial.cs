@@ -358,7 +358,7 @@ public class UniversalSocial
 				}
 				else
 				{
-					ProfileSaveData PSD = msg.Data[0].ExtraData.ToCustom<ProfileSaveData>();
+					ProfileSaveData PSD = msg.Data[0].ExtraData.ToCustom<ProfileSaveData>(0);
 					UniversalData.SetData(PSD);
 
 					if (ReadingData != null) ReadingData(true);

@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>
+    /// Engine and game state is static, as in Unity: each test starts from a fresh world (every static
+    /// field of the stand-ins, the game and the example back to its first value), its own PlayerPrefs
+    /// file, and the console captured in Log.
+    /// </summary>
+    public abstract class World : IDisposable
+    {
+        readonly string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
+        readonly TextWriter console = Console.Out;
+        protected readonly StringWriter Log = new StringWriter();
+
+        protected World()
+        {
+            Restart();
+            Console.SetOut(Log);
+        }
+
+        static List<KeyValuePair<FieldInfo, object>> firstValues;
+
+        /// <summary>As if the program started again on this device: statics back to their first values,
+        /// PlayerPrefs reread from its file.</summary>
+        protected void Restart()
+        {
+            if (firstValues == null)
+            {
+                firstValues = new List<KeyValuePair<FieldInfo, object>>();
+                foreach (Type anchor in new[] { typeof(StandIn), typeof(UniversalData), typeof(Example.Assets) })
+                    foreach (Type t in anchor.Assembly.GetTypes())
+                    {
+                        if (t.IsGenericTypeDefinition) continue;
+                        RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+                        foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                            if (!f.IsLiteral && !f.IsInitOnly)
+                                firstValues.Add(new KeyValuePair<FieldInfo, object>(f, Copy(f.GetValue(null), new Dictionary<object, object>(ReferenceEqualityComparer.Instance))));
+                    }
+            }
+            foreach (var first in firstValues)
+                first.Key.SetValue(null, Copy(first.Value, new Dictionary<object, object>(ReferenceEqualityComparer.Instance)));
+            StandIn.PlayerPrefsPath = prefs;
+        }
+
+        /// <summary>A deep copy of the collections and the game's own objects; anything else is shared.</summary>
+        static object Copy(object o, Dictionary<object, object> seen)
+        {
+            if (o == null) return null;
+            Type t = o.GetType();
+            bool own = t.Assembly == typeof(StandIn).Assembly || t.Assembly == typeof(UniversalData).Assembly;
+            if (!t.IsArray && !own && t.Namespace != "System.Collections.Generic" && t != typeof(System.Collections.Hashtable)) return o;
+            if (t.IsPrimitive || t.IsEnum || o is string || o is Delegate) return o;
+            if (seen.TryGetValue(o, out object done)) return done;
+            if (o is Array array)
+            {
+                var copy = (Array)array.Clone();
+                seen[o] = copy;
+                if (!t.GetElementType().IsPrimitive)
+                    for (int i = 0; i < array.Length; i++) copy.SetValue(Copy(array.GetValue(i), seen), i);
+                return copy;
+            }
+            object clone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(o, null);
+            seen[o] = clone;
+            for (Type k = t; k != null; k = k.BaseType)
+                foreach (FieldInfo f in k.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    f.SetValue(clone, Copy(f.GetValue(o), seen));
+            return clone;
+        }
+
+        /// <summary>Frames for the given seconds.</summary>
+        protected static void Run(float seconds) { StandIn.RunSeconds(seconds); }
+
+        public void Dispose()
+        {
+            Console.SetOut(console);
+            File.Delete(prefs);
+        }
+    }
+}

@@ -10,6 +10,8 @@ namespace Example
         public static int Main(string[] args)
         {
             int limit = args.Length > 0 ? int.Parse(args[0]) : 60 * 60;
+            Scenes.Register();
+            StandIn.LoadScene("Loader");
             int frames = StandIn.Run(limit);
             Console.WriteLine(StandIn.QuitRequested ? "Quit after " + frames + " frames." : "Stopped after " + frames + " frames.");
             return 0;

@@ -25,7 +25,7 @@ namespace Tests
             Restart();
             Example.Assets.Settings.Inicializate();
             Assert.Equal(ActionState.forward, State(BotsID.Bot_1));
-            Assert.Equal(UniversalData.GetBots.BotHashTable.Count, 11);
+            Assert.Equal(11, UniversalData.GetBots.BotHashTable.Count);
         }
 
         [Fact]

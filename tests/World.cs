@@ -79,10 +79,49 @@ namespace Tests
         /// <summary>Frames for the given seconds.</summary>
         protected static void Run(float seconds) { StandIn.RunSeconds(seconds); }
 
+        /// <summary>Frames until the condition holds, at most the given seconds.</summary>
+        protected static void Until(Func<bool> done, float seconds = 30)
+        {
+            for (float t = 0; !done(); t += StandIn.FrameTime)
+            {
+                Assert.True(t < seconds, "timed out");
+                StandIn.Frame();
+            }
+        }
+
+        /// <summary>Tests begin behind the licence check: the Loader's kept object and settings are
+        /// built without it, the scenes registered, and a first frame run.</summary>
+        protected static GameObject Behind()
+        {
+            Example.Scenes.Register();
+            GameObject kept = null;
+            StandIn.Build(() => kept = Example.Scenes.Boot());
+            UnityEngine.Object.DontDestroyOnLoad(kept);
+            StandIn.Frame();
+            return kept;
+        }
+
+        protected static void Load(string scene)
+        {
+            if (scene == "Menu") LoadControl.StartLoad_Menu();
+            else LoadControl.StartLoad_GameForever();
+            Until(() => StandIn.ActiveScene == scene);
+            StandIn.Frame();
+        }
+
+        protected static T Find<T>(string name) where T : Component
+        {
+            foreach (T c in UnityEngine.Object.FindObjectsOfType<T>())
+                if (c.name == name) return c;
+            throw new InvalidOperationException("no active " + typeof(T).Name + " named " + name);
+        }
+
+        /// <summary>A script that threw fails the test, though the frames went on as in Unity.</summary>
         public void Dispose()
         {
             Console.SetOut(console);
             File.Delete(prefs);
+            Assert.Empty(StandIn.Exceptions);
         }
     }
 }

@@ -1,7 +1,7 @@
 // Replacement for the SmartLocalization plug-in, written from the game's calls: one plain file of
-// key=value lines per language, Localization/<code>.txt under StandIn.ResourcesPath (shipped in
-// src/Resources). The first use loads English; ChangeLanguage loads another file and tells every
-// OnChangeLanguage listener.
+// key=value lines per language (a value keeps its spaces), Localization/<code>.txt under
+// StandIn.ResourcesPath (shipped in src/Resources). The first use loads English; ChangeLanguage
+// loads another file and tells every OnChangeLanguage listener.
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -53,7 +53,7 @@ namespace SmartLocalization
             foreach (string line in File.ReadAllLines(FileOf(languageCode)))
             {
                 int eq = line.IndexOf('=');
-                if (eq > 0) texts[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
+                if (eq > 0) texts[line.Substring(0, eq).Trim()] = line.Substring(eq + 1);
             }
             CurrentlyLoadedCulture = new SmartCultureInfo(languageCode);
             return true;

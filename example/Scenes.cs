@@ -45,6 +45,15 @@ namespace Example
             return go.AddComponent<Text>();
         }
 
+        /// <summary>A label localised by SmartLocalization's own LocalizedText.</summary>
+        static Text SmartLabel(Transform parent, string name, string key)
+        {
+            GameObject go = New(name, parent, default, true);
+            Text text = go.AddComponent<Text>();
+            go.AddComponent<SmartLocalization.Editor.LocalizedText>().localizedKey = key;
+            return text;
+        }
+
         static Image Picture(Transform parent, string name, Vector3 position = default)
         {
             return New(name, parent, position, true).AddComponent<Image>();
@@ -322,9 +331,9 @@ namespace Example
             Loot(loot, menu);
             Market(market, menu);
             Fill(results, false, Info(results.transform, "Results", default));
-            Label(results.transform.GetChild(0), "Label", "Results");
+            SmartLabel(results.transform.GetChild(0), "Label", "Results");
             Fill(loading, false, Info(loading.transform, "Loading", default));
-            Label(loading.transform.GetChild(0), "Label", "Loading");
+            SmartLabel(loading.transform.GetChild(0), "Label", "Loading");
 
             Account(new Vector3(-3.5f, 1.6f, 1.5f));
 

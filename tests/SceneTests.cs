@@ -101,7 +101,6 @@ namespace Tests
             Assert.Equal(alpha.OrderByDescending(a => a), alpha);
         }
         static bool Shown(Block_UI_object panel) { return panel.elemnts[0].gameObject.activeSelf; }
-        static bool Ready(Block_UI_object panel) { return panel.elemnts.All(e => e.Interactive || e.GetComponent<VR_UI_interface>() == null); }
 
         [Fact]
         public void PanelsFadeInTurnAndBackWalksTheHistory()

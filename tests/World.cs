@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -107,6 +108,28 @@ namespace Tests
             else LoadControl.StartLoad_GameForever();
             Until(() => StandIn.ActiveScene == scene);
             StandIn.Frame();
+        }
+
+        /// <summary>Behind the licence check, the menu shown and interactive.</summary>
+        protected static Menu_Manager Menu()
+        {
+            Behind();
+            Load("Menu");
+            Until(() => Ready(Menu_Manager.instance.main));
+            return Menu_Manager.instance;
+        }
+
+        /// <summary>Every element of the panel that takes the pointer is interactive.</summary>
+        protected static bool Ready(Block_UI_object panel)
+        {
+            return panel.elemnts.All(e => e.Interactive || e.GetComponent<VR_UI_interface>() == null);
+        }
+
+        /// <summary>Turns the headset to look at a point.</summary>
+        protected static void Look(Vector3 point)
+        {
+            Transform head = CamPlatformManager.getRatatedHead;
+            head.rotation = Quaternion.LookRotation(point - head.position);
         }
 
         protected static T Find<T>(string name) where T : Component

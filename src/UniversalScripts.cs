@@ -454,6 +454,9 @@ public static class UniversalData
         }
         // bot timeline
         PlayerPrefs.SetString("BotsTree", data.botsComplate);
+        // Re-read like the weapons, so the cached tree (and the save below) is the restored one.
+        bootsTree = null;
+        bootsTree = GetBots;
 
         Save();
     }

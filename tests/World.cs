@@ -90,6 +90,19 @@ namespace Tests
             }
         }
 
+        /// <summary>Frames, with a little real time between them, until a network answer makes the
+        /// condition hold.</summary>
+        protected static void UntilReal(Func<bool> done, int milliseconds = 10000)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!done())
+            {
+                Assert.True(clock.ElapsedMilliseconds < milliseconds, "timed out");
+                StandIn.Frame();
+                System.Threading.Thread.Sleep(1);
+            }
+        }
+
         /// <summary>Tests begin behind the licence check: the Loader's kept object and settings are
         /// built without it, the scenes registered, and a first frame run.</summary>
         protected static GameObject Behind()

@@ -13,7 +13,12 @@ namespace Example
 
         public static void Game()
         {
-            for (int q = 0; q < 4; q++) Physics.IgnoreLayerCollision(PlayerLayer + q, PlayerLayer + q);
+            // The project's layer matrix: a player's bullets pass its own box, and no bullet hits the UI.
+            for (int q = 0; q < 4; q++)
+            {
+                Physics.IgnoreLayerCollision(PlayerLayer + q, PlayerLayer + q);
+                Physics.IgnoreLayerCollision(PlayerLayer + q, UILayer);
+            }
             New("Ground", null, new Vector3(0, -0.5f, 0)).AddComponent<BoxCollider>().size = new Vector3(40, 1, 40);
 
             var manager = New("PlayerManager").AddComponent<PlayerManager>();

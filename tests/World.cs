@@ -145,6 +145,11 @@ namespace Tests
             head.rotation = Quaternion.LookRotation(point - head.position);
         }
 
+        protected static void Near(Vector3 expected, Vector3 actual)
+        {
+            Assert.True((expected - actual).magnitude < 1e-3f, "expected " + expected + ", got " + actual);
+        }
+
         protected static T Find<T>(string name) where T : Component
         {
             foreach (T c in UnityEngine.Object.FindObjectsOfType<T>())

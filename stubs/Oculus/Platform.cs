@@ -42,7 +42,6 @@ namespace Oculus.Platform.Models
         public User User { get; internal set; }
         public long Score { get; internal set; }
         public byte[] ExtraData { get; internal set; }
-        public int Rank { get; internal set; }
     }
     public class LeaderboardEntryList : List<LeaderboardEntry> { }
 
@@ -54,11 +53,7 @@ namespace Oculus.Platform.Models
         public bool IsUnlocked { get; internal set; }
     }
     public class AchievementProgressList : List<AchievementProgress> { }
-    public class AchievementUpdate
-    {
-        public string Name { get; internal set; }
-        public bool JustUnlocked { get; internal set; }
-    }
+    public class AchievementUpdate { }
 
     public class Product
     {
@@ -76,7 +71,7 @@ namespace Oculus.Platform.Models
         public PeerConnectionState State { get; internal set; }
     }
 
-    public class MatchmakingEnqueueResult { public string Pool { get; internal set; } }
+    public class MatchmakingEnqueueResult { }
 }
 
 namespace Oculus.Platform
@@ -291,7 +286,6 @@ namespace Oculus.Platform
             rows.Remove(old);
             rows.Add(new LeaderboardEntry { User = user, Score = score, ExtraData = extraData ?? new byte[0] });
             rows.Sort((a, b) => b.Score.CompareTo(a.Score));
-            for (int i = 0; i < rows.Count; i++) rows[i].Rank = i + 1;
             return true;
         }
     }
@@ -324,8 +318,11 @@ namespace Oculus.Platform
         public static Request<AchievementUpdate> Unlock(string name)
         {
             return Callbacks.Ask(() => Callbacks.Signed(user =>
-                !PlatformStandIn.AchievementDefinitions.Contains(name) ? Callbacks.Fail<AchievementUpdate>(2, "No achievement named " + name)
-                : Callbacks.Ok(new AchievementUpdate { Name = name, JustUnlocked = PlatformStandIn.unlocked.Add(user.ID + "/" + name) })));
+            {
+                if (!PlatformStandIn.AchievementDefinitions.Contains(name)) return Callbacks.Fail<AchievementUpdate>(2, "No achievement named " + name);
+                PlatformStandIn.unlocked.Add(user.ID + "/" + name);
+                return Callbacks.Ok(new AchievementUpdate());
+            }));
         }
     }
 
@@ -360,15 +357,14 @@ namespace Oculus.Platform
 
     public class MatchmakingOptions
     {
-        uint maxUsers;
-        public void SetCreateRoomMaxUsers(uint value) { maxUsers = value; }
+        public void SetCreateRoomMaxUsers(uint value) { }
     }
 
     public static class Matchmaking
     {
         public static Request<MatchmakingEnqueueResult> Enqueue2(string pool, MatchmakingOptions matchmakingOptions)
         {
-            return Callbacks.Ask(() => Callbacks.Ok(new MatchmakingEnqueueResult { Pool = pool }));
+            return Callbacks.Ask(() => Callbacks.Ok(new MatchmakingEnqueueResult()));
         }
 
         public static Request Cancel() { return Callbacks.Ask(() => Callbacks.Ok(true)); }

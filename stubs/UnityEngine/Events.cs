@@ -56,8 +56,6 @@ namespace UnityEngine.Events
     {
         UnityAction calls;
         public void AddListener(UnityAction call) { calls += call; }
-        public void RemoveListener(UnityAction call) { calls -= call; }
-        public void RemoveAllListeners() { calls = null; }
         public void Invoke()
         {
             InvokePersistent(null, false);
@@ -72,7 +70,6 @@ namespace UnityEngine.Events
         /// <summary>The stand-in's own: a persistent listener that takes the event's argument.</summary>
         public void AddPersistentListener(UnityAction<T0> call) { Add(call, null, false); }
         public void AddListener(UnityAction<T0> call) { calls += call; }
-        public void RemoveListener(UnityAction<T0> call) { calls -= call; }
         public void Invoke(T0 arg0)
         {
             InvokePersistent(arg0, true);

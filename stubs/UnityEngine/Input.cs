@@ -52,14 +52,10 @@ namespace UnityEngine
         static Touch[] frameTouches = new Touch[0];
 
         public static Touch[] touches { get { return frameTouches; } }
-        public static int touchCount { get { return frameTouches.Length; } }
-        public static bool GetKey(KeyCode key) { return keys.Get(key); }
         public static bool GetKeyDown(KeyCode key) { return keys.GetDown(key); }
         public static bool GetKeyUp(KeyCode key) { return keys.GetUp(key); }
 
         #region The stand-in's own: the device
-        public static void PressKey(KeyCode key) { keys.Press(key); }
-        public static void ReleaseKey(KeyCode key) { keys.Release(key); }
         /// <summary>Pressed for one frame, released the next.</summary>
         public static void TapKey(KeyCode key) { keys.Tap(key); }
         public static void AddTouch(TouchPhase phase) { nextTouches.Add(new Touch { fingerId = nextTouches.Count, phase = phase }); }

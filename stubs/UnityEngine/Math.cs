@@ -15,7 +15,6 @@ namespace UnityEngine
         public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
         public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-        public override string ToString() { return string.Format("({0:F2}, {1:F2})", x, y); }
     }
 
     [Serializable]
@@ -23,7 +22,6 @@ namespace UnityEngine
     {
         public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) : this(x, y, 0) { }
 
         public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
         public static Vector3 one { get { return new Vector3(1, 1, 1); } }
@@ -32,7 +30,6 @@ namespace UnityEngine
         public static Vector3 left { get { return new Vector3(-1, 0, 0); } }
         public static Vector3 right { get { return new Vector3(1, 0, 0); } }
         public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
-        public static Vector3 back { get { return new Vector3(0, 0, -1); } }
 
         public float sqrMagnitude { get { return x * x + y * y + z * z; } }
         public float magnitude { get { return (float)Math.Sqrt(sqrMagnitude); } }
@@ -80,7 +77,6 @@ namespace UnityEngine
             float h = degrees * Mathf.Deg2Rad * 0.5f, s = (float)Math.Sin(h);
             return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(h));
         }
-        public static Quaternion AngleAxis(float angle, Vector3 axis) { return Axis(axis.normalized, angle); }
 
         /// <summary>Unity's order: z first, then x, then y.</summary>
         public static Quaternion Euler(float x, float y, float z)
@@ -111,7 +107,6 @@ namespace UnityEngine
                 }
                 return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
             }
-            set { this = Euler(value); }
         }
         static float Wrap(float a)
         {
@@ -198,7 +193,6 @@ namespace UnityEngine
         public const float Deg2Rad = (float)(Math.PI / 180.0);
         public const float Rad2Deg = (float)(180.0 / Math.PI);
         public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
-        public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
         public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
         public static float MoveTowards(float current, float target, float maxDelta)
@@ -227,10 +221,8 @@ namespace UnityEngine
         public float r, g, b, a;
         public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public static Color white { get { return new Color(1, 1, 1); } }
-        public static Color black { get { return new Color(0, 0, 0); } }
         public static Color green { get { return new Color(0, 1, 0); } }
         public static Color red { get { return new Color(1, 0, 0); } }
-        public static Color clear { get { return new Color(0, 0, 0, 0); } }
         public static Color Lerp(Color x, Color y, float t)
         {
             t = Mathf.Clamp01(t);
@@ -276,28 +268,18 @@ namespace UnityEngine
         public Color Evaluate(float time)
         {
             time = Mathf.Clamp01(time);
-            Color c = colorKeys[colorKeys.Length - 1].color;
-            for (int i = 0; i < colorKeys.Length; i++)
-            {
-                if (time <= colorKeys[i].time)
-                {
-                    c = i == 0 ? colorKeys[0].color : Color.Lerp(colorKeys[i - 1].color, colorKeys[i].color,
-                        (time - colorKeys[i - 1].time) / Math.Max(1e-6f, colorKeys[i].time - colorKeys[i - 1].time));
-                    break;
-                }
-            }
-            float a = alphaKeys[alphaKeys.Length - 1].alpha;
-            for (int i = 0; i < alphaKeys.Length; i++)
-            {
-                if (time <= alphaKeys[i].time)
-                {
-                    a = i == 0 ? alphaKeys[0].alpha : Mathf.Lerp(alphaKeys[i - 1].alpha, alphaKeys[i].alpha,
-                        (time - alphaKeys[i - 1].time) / Math.Max(1e-6f, alphaKeys[i].time - alphaKeys[i - 1].time));
-                    break;
-                }
-            }
-            c.a = a;
+            Color c = Blend(colorKeys.Length, i => colorKeys[i].time, time, (i, j, f) => Color.Lerp(colorKeys[i].color, colorKeys[j].color, f));
+            c.a = Blend(alphaKeys.Length, i => alphaKeys[i].time, time, (i, j, f) => Mathf.Lerp(alphaKeys[i].alpha, alphaKeys[j].alpha, f));
             return c;
+        }
+
+        /// <summary>Lerps between the two keys around time: the first key before it, the last after it.</summary>
+        static T Blend<T>(int count, Func<int, float> at, float time, Func<int, int, float, T> lerp)
+        {
+            for (int i = 0; i < count; i++)
+                if (time <= at(i))
+                    return i == 0 ? lerp(0, 0, 0) : lerp(i - 1, i, (time - at(i - 1)) / Math.Max(1e-6f, at(i) - at(i - 1)));
+            return lerp(count - 1, count - 1, 0);
         }
     }
 
@@ -322,7 +304,6 @@ namespace UnityEngine
         public Vector3 point;
         public float distance;
         public Collider collider;
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
     }
 
     [Serializable]

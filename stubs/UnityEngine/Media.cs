@@ -12,7 +12,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { ARGB32 = 5, RGBA32 = 4, RGB24 = 3 }
+    public enum TextureFormat { ARGB32 = 5 }
 
     public class Texture : Object
     {
@@ -97,8 +97,7 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect }; }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture }; }
     }
 
     public class Shader : Object
@@ -136,9 +135,8 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Stop() { }
     }
 
     public class AudioClip : Object
@@ -177,7 +175,6 @@ namespace UnityEngine
         public bool isPlaying { get { return Time.unscaledTime < endTime; } }
         public void Play() { Start(clip); }
         public void PlayOneShot(AudioClip shot) { Start(shot); }
-        public void Stop() { endTime = -1f; }
 
         void Start(AudioClip c)
         {
@@ -205,13 +202,13 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Downloads at once in the background; a file:// answer has no headers, as in Unity.</summary>
     public class WWW : CustomYieldInstruction, IDisposable
     {
         static HttpClient http = new HttpClient();
         readonly Task task;
         byte[] data;
 
-        public string error { get; private set; }
         public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
 
         public WWW(string url) { task = Task.Run(() => Download(url)); }
@@ -232,18 +229,15 @@ namespace UnityEngine
                     responseHeaders["STATUS"] = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
                     foreach (var h in response.Headers) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
                     foreach (var h in response.Content.Headers) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-                    if (!response.IsSuccessStatusCode) error = responseHeaders["STATUS"];
                 }
             }
             catch (Exception e)
             {
-                error = e.Message;
+                Debug.Log("WWW: " + url + ": " + e.Message);
             }
         }
 
         public override bool keepWaiting { get { return !task.IsCompleted; } }
-        public bool isDone { get { return task.IsCompleted; } }
-        public byte[] bytes { get { return data ?? new byte[0]; } }
 
         public Texture2D texture
         {
@@ -270,12 +264,10 @@ namespace UnityEngine
         }
         public TriggerEvent[] triggerEvents;
 
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         static List<KeyValuePair<Animator, string>> fired = new List<KeyValuePair<Animator, string>>();
         static int firedFrame;
 
-        public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) { return floats.TryGetValue(name, out float v) ? v : 0f; }
+        public void SetFloat(string name, float value) { }
         public void SetTrigger(string name) { fired.Add(new KeyValuePair<Animator, string>(this, name)); }
 
         internal static void Step()

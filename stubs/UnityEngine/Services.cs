@@ -13,7 +13,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float smoothDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
@@ -23,7 +22,6 @@ namespace UnityEngine
         internal static void Advance(float dt)
         {
             frameCount++;
-            unscaledDeltaTime = dt;
             unscaledTime += dt;
             deltaTime = dt * timeScale;
             smoothDeltaTime = deltaTime;
@@ -45,7 +43,6 @@ namespace UnityEngine
     {
         public static void Log(object message) { Console.WriteLine(message); }
         public static void LogFormat(string format, params object[] args) { Console.WriteLine(format, args); }
-        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
         public static void LogException(Exception e) { Console.WriteLine("Exception: " + e); }
     }
@@ -59,7 +56,6 @@ namespace UnityEngine
         class Store
         {
             public Dictionary<string, int> Ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> Floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> Strings { get; set; } = new Dictionary<string, string>();
         }
         static Store store;
@@ -77,13 +73,8 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) { return Data.Ints.TryGetValue(key, out int v) ? v : defaultValue; }
         public static void SetInt(string key, int value) { Remove(key); Data.Ints[key] = value; }
-        public static float GetFloat(string key, float defaultValue = 0) { return Data.Floats.TryGetValue(key, out float v) ? v : defaultValue; }
-        public static void SetFloat(string key, float value) { Remove(key); Data.Floats[key] = value; }
         public static string GetString(string key, string defaultValue = "") { return Data.Strings.TryGetValue(key, out string v) ? v : defaultValue; }
         public static void SetString(string key, string value) { Remove(key); Data.Strings[key] = value; }
-        public static bool HasKey(string key) { return Data.Ints.ContainsKey(key) || Data.Floats.ContainsKey(key) || Data.Strings.ContainsKey(key); }
-        public static void DeleteKey(string key) { Remove(key); }
-        public static void DeleteAll() { store = new Store(); }
         public static void Save()
         {
             if (store != null) File.WriteAllText(StandIn.PlayerPrefsPath, JsonSerializer.Serialize(store));
@@ -92,7 +83,6 @@ namespace UnityEngine
         static void Remove(string key)
         {
             Data.Ints.Remove(key);
-            Data.Floats.Remove(key);
             Data.Strings.Remove(key);
         }
     }
@@ -111,20 +101,15 @@ namespace UnityEngine
             return Encoding.UTF8.GetString(stream.ToArray());
         }
 
-        public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
-        public static object FromJson(string json, Type type)
+        public static T FromJson<T>(string json)
         {
-            object obj = Serialization.Create(type);
-            FromJsonOverwrite(json, obj);
-            return obj;
-        }
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
+            object obj = Serialization.Create(typeof(T));
             using (JsonDocument doc = JsonDocument.Parse(json))
             {
                 if (doc.RootElement.ValueKind != JsonValueKind.Object) throw new ArgumentException("JSON must represent an object type.");
-                ReadObject(doc.RootElement, objectToOverwrite);
+                ReadObject(doc.RootElement, obj);
             }
+            return (T)obj;
         }
 
         static void WriteObject(Utf8JsonWriter w, object obj, int depth)

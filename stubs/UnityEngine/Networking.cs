@@ -181,23 +181,3 @@ namespace UnityEngine.Networking.Match
         public delegate void DataResponseDelegate<T>(bool success, string extendedInfo, T responseData);
     }
 }
-
-namespace UnityEngine.Analytics
-{
-    /// <summary>Stand-in for Unity Analytics: each event is written to the log with its parameters.</summary>
-    public static class Analytics
-    {
-        public static void CustomEvent(string customEventName) { CustomEvent(customEventName, null); }
-        public static void CustomEvent(string customEventName, IDictionary<string, object> eventData)
-        {
-            var parts = new List<string>();
-            if (eventData != null)
-                foreach (var pair in eventData) parts.Add(pair.Key + "=" + pair.Value);
-            Debug.Log("Analytics event: " + customEventName + " {" + string.Join(", ", parts) + "}");
-        }
-        public static void Transaction(string productId, decimal amount, string currency)
-        {
-            Debug.Log("Analytics transaction: " + productId + " " + amount + " " + currency);
-        }
-    }
-}

@@ -40,6 +40,7 @@ namespace UnityEngine
             Build(scenes[name]);
         }
 
+        /// <summary>The scene loaded last.</summary>
         public static string ActiveScene { get; private set; }
 
         /// <summary>Runs build with waking held back, then wakes what it created (Awake, OnEnable).</summary>
@@ -59,12 +60,11 @@ namespace UnityEngine
             finally { assetDepth--; }
         }
 
-        /// <summary>Runs one frame of dt unscaled seconds (FrameTime when not given).</summary>
-        public static void Frame(float dt = -1f)
+        /// <summary>Runs one frame of FrameTime unscaled seconds.</summary>
+        public static void Frame()
         {
             if (QuitRequested) return;
-            if (dt < 0) dt = FrameTime;
-            Time.Advance(dt);
+            Time.Advance(FrameTime);
             Input.NextFrame();
             OVRInput.NextFrame();
 

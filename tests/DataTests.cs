@@ -22,8 +22,10 @@ namespace Tests
             Assert.Equal(ActionState.reback, State(BotsID.Bot_10));
 
             Assert.True(UniversalData.BotComplate(BotsID.Bot_1));
+            string stored = PlayerPrefs.GetString("BotsTree");
             Restart();
             Example.Assets.Settings.Inicializate();
+            Assert.Equal(stored, UniversalData.GetBots.ToString());
             Assert.Equal(ActionState.forward, State(BotsID.Bot_1));
             Assert.Equal(11, UniversalData.GetBots.BotHashTable.Count);
         }

@@ -14,7 +14,7 @@ namespace Tests
     /// <summary>
     /// Engine and game state is static, as in Unity: each test starts from a fresh world (every static
     /// field of the stand-ins, the game and the example back to its first value), its own PlayerPrefs
-    /// file, and the console captured in Log.
+    /// file, the same random numbers, and the console captured in Log.
     /// </summary>
     public abstract class World : IDisposable
     {
@@ -50,6 +50,7 @@ namespace Tests
             foreach (var first in firstValues)
                 first.Key.SetValue(null, Copy(first.Value, new Dictionary<object, object>(ReferenceEqualityComparer.Instance)));
             StandIn.PlayerPrefsPath = prefs;
+            UnityEngine.Random.InitState(1);
         }
 
         /// <summary>A deep copy of the collections and the game's own objects; anything else is shared.</summary>

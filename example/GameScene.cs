@@ -26,7 +26,7 @@ namespace Example
             manager.mainPlayer = player;
             manager.mainBody = player.car.Find("Body");
             manager.enemyPlayer = Enemy();
-            Transform hud = CamPlatformManagerOf(player).HUD;
+            Transform hud = player.car.GetComponentInChildren<CamPlatformManager>().HUD;
 
             GameObject root = New("GameMenu", null, new Vector3(0, 1.6f, -2));
             var menu = root.AddComponent<Menu_Manager>();
@@ -77,11 +77,6 @@ namespace Example
             search.timerLAN = Label(finder, "TimerLAN");
             search.CancelButtonNET = Hidden(Button(finder, "CancelNET", new Vector3(0, -0.5f, 0), "Cancel", search.CancelSearch).gameObject);
             search.timerNET = Label(finder, "TimerNET");
-        }
-
-        static CamPlatformManager CamPlatformManagerOf(PlayerController player)
-        {
-            return player.car.GetComponentInChildren<CamPlatformManager>();
         }
 
         static Activity Effect(int fruit, UnityAction<PlayerController> forward, UnityAction<PlayerController> back)

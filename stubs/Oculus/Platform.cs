@@ -128,7 +128,7 @@ namespace Oculus.Platform
         {
             List<Action> due = queue;
             queue = new List<Action>();
-            foreach (Action deliver in due) UnityEngine.StandIn.Guard(() => { deliver(); return null; });
+            foreach (Action deliver in due) UnityEngine.StandIn.Guard(deliver);
         }
 
         internal static Message<T> Ok<T>(T data) { return new Message<T> { Data = data }; }

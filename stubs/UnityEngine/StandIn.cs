@@ -198,8 +198,7 @@ namespace UnityEngine
         {
             MethodInfo m = Message(c.GetType(), name, arg == null ? 0 : 1);
             if (m == null) return;
-            object result = Guard(() => m.Invoke(c, arg == null ? null : new[] { arg }));
-            if (result is IEnumerator routine && c is MonoBehaviour mb) StartCoroutine(mb, routine);
+            Guard(() => m.Invoke(c, arg == null ? null : new[] { arg }));
         }
 
         /// <summary>Sends a message to every script on the object, as SendMessage does.</summary>
@@ -209,15 +208,14 @@ namespace UnityEngine
                 if (c is MonoBehaviour && c.awoken && !c.destroyed) Call(c, name, arg);
         }
 
-        internal static object Guard(Func<object> action)
+        internal static void Guard(Action action)
         {
-            try { return action(); }
+            try { action(); }
             catch (Exception e)
             {
                 if (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
                 Exceptions.Add(e);
                 Debug.LogException(e);
-                return null;
             }
         }
 
@@ -300,7 +298,7 @@ namespace UnityEngine
         static void Step(Coroutine co)
         {
             bool more = false;
-            Guard(() => more = co.routine.MoveNext());
+            Guard(() => { more = co.routine.MoveNext(); });
             if (!more)
             {
                 co.done = true;
@@ -311,7 +309,6 @@ namespace UnityEngine
             co.resumeTime = 0;
             co.resumeFrame = Time.frameCount + 1;
             if (y is WaitForSeconds w) co.resumeTime = Time.time + w.seconds;
-            else if (y is IEnumerator nested && !(y is CustomYieldInstruction)) co.wait = StartCoroutine(co.owner, nested);
             else co.wait = y;
         }
 
@@ -320,7 +317,6 @@ namespace UnityEngine
             if (Time.frameCount < co.resumeFrame || Time.time < co.resumeTime) return false;
             switch (co.wait)
             {
-                case Coroutine c: return c.done;
                 case AsyncOperation op: return op.isDone;
                 case CustomYieldInstruction cy: return !cy.keepWaiting;
                 default: return true;
@@ -341,13 +337,6 @@ namespace UnityEngine
         #region Instantiate
         internal static T Clone<T>(T original, Transform parent, bool posed, Vector3 position, Quaternion rotation) where T : Object
         {
-            if (original is ScriptableObject)
-            {
-                var so = (T)Serialization.Create(original.GetType());
-                Serialization.CopyFields(original, so, new Dictionary<Object, Object>(), 0);
-                so.name = original.name + "(Clone)";
-                return so;
-            }
             GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
             var map = new Dictionary<Object, Object>();
             GameObject copy;

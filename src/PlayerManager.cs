@@ -156,7 +156,6 @@ public class PlayerManager : MonoBehaviour
     {
         finalFiller.INC_Card();
         Menu_Manager.SHOW_RESULTS();
-        AchiveManager.Final(mainPlayer.playerData);
         foreach (var item in playersCollection)
         {
             item.Value.Off();
@@ -169,6 +168,7 @@ public class PlayerManager : MonoBehaviour
         Array.Sort(simplePlayersDatas);
         SimplePlayersData main = mainPlayer.playerData;
         UniversalData.AddFinalResults(main.points, main.kills, main.deads);
+        AchiveManager.Final(mainPlayer.playerData);
 
         for (int i = 0; i < simplePlayersDatas.Length; i++)
         {

@@ -147,7 +147,7 @@ public static class UniversalAnalytics
         sender = true;
 
         System.TimeSpan val = (System.DateTime.Now - timeStartApp);
-        string commonEvent = UniversalAnalytics.s_TimeInGame;
+        string commonEvent = UniversalAnalytics.s_FullTimeInGame;
 
         Dictionary<string, object> _parameters = new Dictionary<string, object>();
         _parameters.Add("Total Minutes", val.TotalMinutes);

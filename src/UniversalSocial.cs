@@ -283,9 +283,9 @@ public class UniversalSocial
 			CopyTo(bytes, 0);
 		BitConverter.GetBytes((int)newDeads).CopyTo(bytes, 4);
 
-		// The score is stored divided by 100 with integer division. For example, 250 points are
-		// stored as 2, and anything below 100 is stored as 0.
-		Leaderboards.WriteEntry(LeaderBoard_ID_WIN, points / 100, bytes, overrideData).OnComplete(delegate (Message<bool> msg)
+		// The points arrive already in hundreds, as UniversalData keeps them, and are written as
+		// they are.
+		Leaderboards.WriteEntry(LeaderBoard_ID_WIN, points, bytes, overrideData).OnComplete(delegate (Message<bool> msg)
 		{
 			if (msg.IsError)
 			{ 
@@ -1081,6 +1081,7 @@ public class UniversalSocial
 			{
 				UniversalData.userChampionshipKills = uc.kills;
 				UniversalData.userChampionshipDeads = uc.deads;
+				UniversalData.userChampionshipPoints = uc.points;
 				MyPoseInchampionat = i;
 			}
 
@@ -1144,8 +1145,8 @@ public class UniversalSocial
 
 	}
 	/// <summary>
-	/// Unlike Start_PostRecord, this does not check sign-in, writes the points without dividing
-	/// them, and always overrides the stored entry.
+	/// Unlike Start_PostRecord, this does not check sign-in, and always overrides the stored
+	/// entry.
 	/// </summary>
 	public static void Start_PostChampionShip(int points, int kills, int deads)
 	{

@@ -50,7 +50,7 @@ namespace Tests
         public void AnOfflineMatchRunsFromTheChosenBotToTheResults()
         {
             Random.InitState(7);
-            PlayerPrefs.SetInt("Users_Kills", 10);
+            PlayerPrefs.SetInt("Users_Kills", 9);
             Menu_Manager menu = Menu();
             UniversalData.RightWeapon = (WeaponType)1;
             menu.StateUpdate(Find<Block_UI_object>("Bots"));

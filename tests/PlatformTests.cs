@@ -103,6 +103,13 @@ namespace Tests
             Assert.Equal(rows.Last().MyColor, rows.Last().Background.color);
             Assert.NotEqual(rows[0].MyColor, rows[0].Background.color);
             Assert.Equal(4, UniversalData.UsersDeads);
+
+            UniversalData.AddFinalResults(2166, 2, 1);
+            StandIn.Frame();
+            Assert.Equal(71, Entries("NEW_LEADERBOARD", LeaderboardStartAt.CenteredOnViewer, 1)[0].Score);
+            MenuAgain();
+            Assert.Equal("71 x100", Rows(GameObject.FindObjectOfType<ScoreBoard>()).Last()._winRate.text);
+            Assert.Equal(71, UniversalData.UsersPoint);
         }
 
         [Fact]
@@ -183,6 +190,13 @@ namespace Tests
             Assert.Equal(new[] { "500", "300", "100" }, board.bonusPack.Select(p => p.Count.text));
             Assert.False(board.IsFinal);
             Assert.Equal(5, UniversalData.TotalMoney);
+
+            PlatformStandIn.AddEntry("CHAMPIONSHIP_LEADERS", Player, 2000, Totals(5, 1));
+            MenuAgain();
+            Assert.Equal("Player_One", Rows(GameObject.FindObjectOfType<UserAccaunt>().ChampionatsScoreBoard)[0]._name.text);
+            UniversalData.AddFinalResults(2206, 3, 1);
+            StandIn.Frame();
+            Assert.Equal(4206, Entries("CHAMPIONSHIP_LEADERS", LeaderboardStartAt.CenteredOnViewer, 1)[0].Score);
         }
 
         [Fact]
@@ -231,8 +245,7 @@ namespace Tests
             StandIn.Frame();
             Assert.Equal(30, UniversalData.TotalMoney);
 
-            Load("Menu");
-            Run(1);
+            MenuAgain();
             Assert.False(GameObject.FindObjectOfType<UserAccaunt>().FullFree.activeSelf);
         }
 

@@ -86,7 +86,7 @@ namespace Tests
             Behind();
             LoadControl.Quit();
             LoadControl.Quit();
-            Assert.Equal(1, Log.ToString().Split("Analytics event: Time in match").Length - 1);
+            Assert.Equal(1, Log.ToString().Split("Analytics event: Full time in Game").Length - 1);
             Assert.True(StandIn.QuitRequested);
             Assert.Equal(0, StandIn.Run(10));
         }

@@ -133,6 +133,15 @@ namespace Tests
             return Menu_Manager.instance;
         }
 
+        /// <summary>The menu again, by way of a match: a load of the menu from the menu does nothing.</summary>
+        protected static void MenuAgain()
+        {
+            UniversalData.CurrentBot = Bots.Collection(BotsID.Bot_1);
+            Load("Game");
+            Load("Menu");
+            Run(1);
+        }
+
         /// <summary>Every element of the panel that takes the pointer is interactive.</summary>
         protected static bool Ready(Block_UI_object panel)
         {

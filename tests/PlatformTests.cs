@@ -169,6 +169,7 @@ namespace Tests
             Menu_Manager.instance.LoadMenu();
             Until(() => StandIn.ActiveScene == "Menu");
             Run(1);
+            Assert.False(GameObject.FindObjectOfType<AchiveBoard>().Loader.activeSelf);
             Load("Game");
             popups = GameObject.FindObjectOfType<AchiveManager>().SpauneAchive;
             AchiveManager.Final(data);

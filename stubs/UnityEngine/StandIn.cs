@@ -81,8 +81,8 @@ namespace UnityEngine
             Animator.Step();
             foreach (MonoBehaviour mb in behaviours.ToArray())
                 if (!mb.destroyed && mb.onEnabled && mb.started) Call(mb, "LateUpdate");
-            SceneManagement.SceneManager.Step();
             Oculus.Platform.Callbacks.Run();
+            SceneManagement.SceneManager.Step();
 
             foreach (var d in doomed.ToArray())
                 if (d.Value <= Time.time)

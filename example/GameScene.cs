@@ -26,6 +26,7 @@ namespace Example
             manager.mainPlayer = player;
             manager.mainBody = player.car.Find("Body");
             manager.enemyPlayer = Enemy();
+            SensorCentre(player.car, false);
             Transform hud = player.car.GetComponentInChildren<CamPlatformManager>().HUD;
 
             GameObject root = New("GameMenu", null, new Vector3(0, 1.6f, -2));

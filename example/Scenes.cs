@@ -263,7 +263,7 @@ namespace Example
         public static void Menu()
         {
             Dashboard();
-            RenderSettings.skybox = new Material(Shader.Find("Skybox/Blend"));
+            RenderSettings.skybox = Assets.Skybox;
             Transform head = Rig(null, new Vector3(0, 1.6f, 0));
             var sky = New("Sky").AddComponent<SkyMamager>();
             sky.Ocean = new Texture2D(4, 4) { name = "Ocean" };
@@ -341,7 +341,7 @@ namespace Example
             activator.MenuObj = root;
             activator.Colibrator = Hidden(New("Calibrator"));
             activator.SafeGrid = Hidden(New("SafeGrid"));
-            SensorCentre();
+            SensorCentre(null, true);
         }
 
         static void Online(Block_UI_object panel, Menu_Manager menu)
@@ -349,12 +349,14 @@ namespace Example
             var search = panel.gameObject.AddComponent<MultiplayerGameSearchingVisual>();
             Transform p = panel.transform;
             VR_UI net = Info(p, "NetArea", new Vector3(0, 0.6f, 0)), lan = Info(p, "LanArea", new Vector3(0, 0, 0));
-            search.NetButton = Button(net.transform, "NetButton", default, "Online", search.StartMultiplayerMatch);
-            search.CancelNet = Button(net.transform, "CancelNet", default, "Cancel", search.StartMultiplayerMatch);
+            // The buttons stand a little in front of their area, so that the pointer hits them first.
+            Vector3 front = new Vector3(0, 0, -0.1f);
+            search.NetButton = Button(net.transform, "NetButton", front, "Online", search.StartMultiplayerMatch);
+            search.CancelNet = Button(net.transform, "CancelNet", front, "Cancel", search.StartMultiplayerMatch);
             search.CancelNet.gameObject.SetActive(false);
             search.timerVisualNet = Label(net.transform, "Timer", null, new Vector3(0, -0.3f, 0));
-            search.LanButton = Button(lan.transform, "LanButton", default, "LAN", search.StartLocalMatch);
-            search.CancelLAN = Button(lan.transform, "CancelLAN", default, "Cancel", search.StartLocalMatch);
+            search.LanButton = Button(lan.transform, "LanButton", front, "LAN", search.StartLocalMatch);
+            search.CancelLAN = Button(lan.transform, "CancelLAN", front, "Cancel", search.StartLocalMatch);
             search.CancelLAN.gameObject.SetActive(false);
             search.timerVisualLocal = Label(lan.transform, "Timer", null, new Vector3(0, -0.3f, 0));
             search.lookingServer = Label(lan.transform, "LookingServer", "LookingServer", new Vector3(0, 0.3f, 0));
@@ -370,13 +372,14 @@ namespace Example
             return Hidden(New(WeaponsAsset.Collection[index].Lable, parent));
         }
 
-        static FruitInStore Side(Transform parent, bool isRight)
+        /// <summary>One hand's side; the name and info labels describe the selected hand, so both share them.</summary>
+        static FruitInStore Side(Transform parent, bool isRight, Text name, Text info)
         {
             var side = new FruitInStore
             {
                 isRight = isRight,
-                NameFruit = Label(parent, "Name"),
-                InfoFruit = Label(parent, "Info"),
+                NameFruit = name,
+                InfoFruit = info,
                 _fr_Label = Flash(parent, "Flash"),
                 _fr_info = Label(parent, "Price"),
                 _fr_moneyImage = Picture(parent, "Coin"),
@@ -408,8 +411,9 @@ namespace Example
             VR_UI info = Info(p, "StoreInfo", new Vector3(0, 0.9f, 0));
             var store = info.gameObject.AddComponent<StoreManager>();
             store.FullScore = Label(info.transform, "Coins");
-            store.LeftCollection = Side(info.transform, false);
-            store.RightCollection = Side(info.transform, true);
+            Text fruitName = Label(info.transform, "Name"), fruitInfo = Label(info.transform, "Info");
+            store.LeftCollection = Side(info.transform, false, fruitName, fruitInfo);
+            store.RightCollection = Side(info.transform, true, fruitName, fruitInfo);
             store.SpeedLine = Picture(info.transform, "Speed");
             store.DamageLine = Picture(info.transform, "Damage");
             store.ReloadLine = Picture(info.transform, "Reload");
@@ -443,8 +447,8 @@ namespace Example
             for (int i = 0; i < 3; i++)
                 loot.moneyPack[i] = new MoneyPack { addMoney = 50 * (i + 1), model = StandIn.Prefab(() => New("CoinPack")) };
             Fill(panel, false, box,
-                Button(p, "BuyWeapon", new Vector3(-1, 0, 0), "BuyWeapon", loot.GenerateAvatar),
-                Button(p, "BuyCoins", new Vector3(1, 0, 0), "BuyCoins", loot.GenerateMoney),
+                Button(p, "BuyWeapon", new Vector3(-1, 0, 0), "BuyWeapon", loot.DestroyCurent, loot.GenerateAvatar),
+                Button(p, "BuyCoins", new Vector3(1, 0, 0), "BuyCoins", loot.DestroyCurent, loot.GenerateMoney),
                 Button(p, "Back", new Vector3(0, -0.6f, 0), "Back", loot.DestroyCurent, menu.Back));
         }
 
@@ -518,6 +522,7 @@ namespace Example
         static void Account(Vector3 position)
         {
             GameObject wall = New("Account", null, position);
+            wall.AddComponent<LookToCamera>();
             Transform w = wall.transform;
 
             var board = New("ScoreBoard", w, default, true).AddComponent<ScoreBoard>();
@@ -582,11 +587,11 @@ namespace Example
             });
         }
 
-        /// <summary>The sensor's centre, its head and hands, and the buttons that move the centre.</summary>
-        static void SensorCentre()
+        /// <summary>The sensor's centre, its head and hands, and in the lobby the buttons that move the centre.</summary>
+        static void SensorCentre(Transform parent, bool lobby)
         {
             var mover = New("HeadSkeletonMover").AddComponent<HeadSkeletonMover>();
-            mover.SensorCenter = New("SensorCenter", null, new Vector3(0, 0, 0)).transform;
+            mover.SensorCenter = New("SensorCenter", parent).transform;
             mover.Head = New("Head", mover.SensorCenter).transform;
             mover.RHand = New("RightHand", mover.SensorCenter).transform;
             mover.LHand = New("LeftHand", mover.SensorCenter).transform;
@@ -595,6 +600,7 @@ namespace Example
             mover.Max = new Vector3(0, 0, 0.5f);
             mover.Min = new Vector3(0, 0, -0.5f);
             mover.MovemenrArrow = New("MoveArrows", null, new Vector3(0, 0.4f, 2));
+            if (!lobby) return;
             Transform arrows = mover.MovemenrArrow.transform;
             mover.ForwardCaller = Button(arrows, "Forward", new Vector3(-0.6f, 0, 0), "Forward");
             mover.ForwardCaller.PressEvents.AddPersistentListener(mover.MoveForward);

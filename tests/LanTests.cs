@@ -30,7 +30,7 @@ namespace Tests
             var search = GameObject.FindObjectOfType<MultiplayerGameSearchingVisual>();
             var unet = GameObject.FindObjectOfType<UnityMatchMakerManager>();
 
-            search.StartLocalMatch();
+            Press(search.LanButton);
             Assert.True(search.CancelLAN.gameObject.activeSelf);
             Assert.True(search.lookingServer.gameObject.activeSelf);
             Assert.True(search.NetButton.Locked && search.BackButton.Locked);
@@ -61,6 +61,7 @@ namespace Tests
                 second = go.AddComponent<SocketsDiscovery>();
                 Example.Assets.Set(second, "manager", client);
                 Example.Assets.Set(second, "port", port);
+                Example.Assets.Set(second, "announceAddress", "127.0.0.1");
             });
             second.StartLocalGame();
             UntilReal(() => client.isNetworkActive);

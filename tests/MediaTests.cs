@@ -58,6 +58,11 @@ namespace Tests
             Assert.Equal("Night", sky.GetTexture("_ToForwardCube").name);
             Run(1.1f);
             Assert.InRange(sky.GetFloat("_Blend"), 0f, 0.001f);
+
+            MenuAgain();
+            SkyMamager.SetNewSky(SkyMamager.SkyMode.Sky);
+            Assert.Same(sky, RenderSettings.skybox);
+            Assert.Equal(new[] { "Ocean", "Sky" }, new[] { sky.GetTexture("_BaseCube").name, sky.GetTexture("_ToForwardCube").name });
         }
 
         [Fact]

@@ -12,14 +12,6 @@ namespace Tests
     /// <summary>Jobs 3 (the VR pointer), 4's Back press, 5 (languages) and 20 (secret coins), through the Menu scene.</summary>
     public class MenuTests : World
     {
-        static void Click()
-        {
-            OVRInput.Press(OVRInput.Button.One);
-            Run(0.5f);
-            OVRInput.Release(OVRInput.Button.One);
-            StandIn.Frame();
-        }
-
         [Fact]
         public void GazeHoversPressesAndLeavesAButton()
         {

@@ -45,7 +45,7 @@ namespace Tests
         public void TheSearchCountsCancelsAndJoinsAFoundMatchOnline()
         {
             MultiplayerGameSearchingVisual search = Search();
-            search.StartMultiplayerMatch();
+            Press(search.NetButton);
             Assert.True(search.CancelNet.gameObject.activeSelf);
             Assert.False(search.NetButton.gameObject.activeSelf);
             Assert.True(search.BackButton.Locked && search.LanButton.Locked);

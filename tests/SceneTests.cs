@@ -185,26 +185,25 @@ namespace Tests
         }
 
         [Fact]
-        public void LookToCameraFacesTheHeadUnderARotatedParent()
+        public void TheAccountWallTurnsToTheHeadAtStartAndWhenTheSensorCentreMoves()
         {
             Behind();
             Load("Menu");
             Transform head = CamPlatformManager.getRatatedHead;
-            LookToCamera look = null;
-            StandIn.Build(() =>
+            LookToCamera wall = Find<LookToCamera>("Account");
+            System.Func<float> facing = () =>
             {
-                var parent = new GameObject("Parent");
-                parent.transform.position = new Vector3(3, 1.6f, 3);
-                parent.transform.rotation = Quaternion.Euler(0, 70, 0);
-                var plate = new GameObject("Plate");
-                plate.transform.SetParent(parent.transform, false);
-                look = plate.AddComponent<LookToCamera>();
-                look.RotateAlways = true;
-            });
+                Vector3 away = wall.transform.position - head.position;
+                away.y = 0;
+                return Vector3.Dot(wall.transform.forward, away.normalized);
+            };
+            Assert.True(facing() > 0.999f);
+
+            head.position += new Vector3(0, 0, 3);
             StandIn.Frame();
-            Vector3 away = look.transform.position - head.position;
-            away.y = 0;
-            Assert.True(Vector3.Dot(look.transform.forward, away.normalized) > 0.999f);
+            Assert.True(facing() < 0.99f);
+            HeadSkeletonMover.Singleton.ResetToCenter();
+            Assert.True(facing() > 0.999f);
         }
     }
 }

@@ -52,6 +52,9 @@ namespace Tests
 
             UniversalData.CurrentBot = Bots.Collection(BotsID.Bot_1);
             Load("Game");
+            OVRInput.Connect(OVRInput.Controller.RTrackedRemote, true);
+            Run(0.1f);
+            Near(PlayerManager.GetMainPlayer.car.TransformPoint(new Vector3(0.3f, 1.3f, 1.8f)), MenuUniversalController.instance.m_model.transform.position);
             Load("Menu");
             Assert.True(GameObject.FindObjectOfType<StudedTPOSActivator>().MenuObj.activeSelf);
         }

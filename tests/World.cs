@@ -155,6 +155,22 @@ namespace Tests
             head.rotation = Quaternion.LookRotation(point - head.position);
         }
 
+        /// <summary>The device's button pressed, held until the click, and released.</summary>
+        protected static void Click()
+        {
+            OVRInput.Press(OVRInput.Button.One);
+            Run(0.5f);
+            OVRInput.Release(OVRInput.Button.One);
+            StandIn.Frame();
+        }
+
+        /// <summary>Gaze on a button and click it.</summary>
+        protected static void Press(Component button)
+        {
+            Look(button.transform.position);
+            Click();
+        }
+
         protected static void Near(Vector3 expected, Vector3 actual)
         {
             Assert.True((expected - actual).magnitude < 1e-3f, "expected " + expected + ", got " + actual);

@@ -33,12 +33,6 @@ public class UserCompact : IComparable
     /// </summary>
     public int CompareTo(object obj)
     {
-        int anothor = (obj as UserCompact).points;
-        if (anothor < points)
-            return -1;
-        else if (anothor > points)
-            return 1;
-        else
-            return 0;
+        return (obj as UserCompact).points.CompareTo(points);
     }
 }

@@ -25,8 +25,7 @@ namespace Tests
             int port = FreePort();
             SocketsDiscovery discovery = GameObject.FindObjectOfType<SocketsDiscovery>();
             Example.Assets.Set(discovery, "port", port);
-            menu.StateUpdate(Find<Block_UI_object>("Online"));
-            Until(() => Ready(menu.current));
+            Open(menu, "Online");
             var search = GameObject.FindObjectOfType<MultiplayerGameSearchingVisual>();
             var unet = GameObject.FindObjectOfType<UnityMatchMakerManager>();
 

@@ -53,8 +53,7 @@ namespace Tests
             PlayerPrefs.SetInt("Users_Kills", 9);
             Menu_Manager menu = Menu();
             UniversalData.RightWeapon = (WeaponType)1;
-            menu.StateUpdate(Find<Block_UI_object>("Bots"));
-            Until(() => Ready(menu.current));
+            Open(menu, "Bots");
             Find<SelectableButton>("Bot_10").ClickEvents.Invoke();
             Until(() => StandIn.ActiveScene == "Game");
             StandIn.Frame();

@@ -93,10 +93,7 @@ namespace Tests
         [Fact]
         public void TheStoreChooserClicksTheHalfThatWasHit()
         {
-            Menu_Manager menu = Menu();
-            Block_UI_object store = Find<Block_UI_object>("Store");
-            menu.StateUpdate(store);
-            Until(() => Ready(store));
+            Open(Menu(), "Store");
             WP_Item chooser = Find<WP_Item>("RightChooser");
             int left = 0, right = 0;
             chooser.ClickLeft.AddListener(() => left++);
@@ -118,9 +115,7 @@ namespace Tests
         public void AShortBackPressGoesBackThenAtTheRootAsksToQuit()
         {
             Menu_Manager menu = Menu();
-            Block_UI_object store = Find<Block_UI_object>("Store");
-            menu.StateUpdate(store);
-            Until(() => Ready(store));
+            Block_UI_object store = Open(menu, "Store");
 
             OVRInput.Press(OVRInput.Button.Back);
             Run(1);
@@ -197,8 +192,7 @@ namespace Tests
             Menu_Manager menu = Menu();
             var actions = GameObject.FindObjectOfType<MenuActions>();
             Text store = Find<ButtonVR>("StoreButton").GetComponentInChildren<LocalizationScript>().GetComponent<Text>();
-            menu.StateUpdate(Find<Block_UI_object>("Bots"));
-            Until(() => Ready(menu.current));
+            Open(menu, "Bots");
             Text bot = Find<SelectableButton>("Bot_1").transform.Find("Name").GetComponent<Text>();
             Menu_Manager.SHOW_LOADING();
             Run(2);

@@ -29,8 +29,7 @@ namespace Tests
         {
             Menu_Manager menu = Menu();
             NameFromPassedCheck();
-            menu.StateUpdate(Find<Block_UI_object>("Online"));
-            Until(() => Ready(menu.current));
+            Open(menu, "Online");
             return GameObject.FindObjectOfType<MultiplayerGameSearchingVisual>();
         }
 

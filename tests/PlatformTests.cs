@@ -253,9 +253,7 @@ namespace Tests
         [Fact]
         public void TheMarketShowsThePacksAndEndsUnpaidUnlessTheTestPays()
         {
-            Menu_Manager menu = Menu();
-            menu.StateUpdate(Find<Block_UI_object>("Market"));
-            Until(() => Ready(menu.current));
+            Open(Menu(), "Market");
             Market market = GameObject.FindObjectOfType<Market>();
             Assert.Equal(new[] { "Buy 50 coins for $0.99", "Buy 100 coins for $1.99", "Buy 150 coins for $2.99" },
                 new[] { market.product_0_level.text, market.product_1_level.text, market.product_2_level.text });

@@ -6,17 +6,10 @@ namespace Tests
     /// <summary>Jobs 7 (the weapon store) and 8 (the loot box), through the Menu scene's buttons.</summary>
     public class StoreTests : World
     {
-        static void Open(string panel)
-        {
-            Menu_Manager menu = Menu();
-            menu.StateUpdate(Find<Block_UI_object>(panel));
-            Until(() => Ready(menu.current));
-        }
-
         [Fact]
         public void TheStoreDescribesTheHandBeingChosenAndBuysTheFruitForIt()
         {
-            Open("Store");
+            Open(Menu(), "Store");
             StoreManager store = GameObject.FindObjectOfType<StoreManager>();
             UnityEngine.UI.Text name = store.RightCollection.NameFruit;
             Assert.Equal("Apple", name.text);
@@ -41,7 +34,7 @@ namespace Tests
         [Fact]
         public void TheLootBoxShowsOnlyTheLastPrizeAndBackClearsIt()
         {
-            Open("Loot");
+            Block_UI_object panel = Open(Menu(), "Loot");
             LootBox loot = GameObject.FindObjectOfType<LootBox>();
             UniversalData.AddMoney(95);
             Find<ButtonVR>("BuyCoins").ClickEvents.Invoke();
@@ -52,7 +45,7 @@ namespace Tests
             Assert.Equal(1, loot.Subject.childCount);
             Assert.EndsWith("Bullet(Clone)", loot.Subject.GetChild(0).name);
 
-            Find<Block_UI_object>("Loot").transform.Find("Back").GetComponent<ButtonVR>().ClickEvents.Invoke();
+            panel.transform.Find("Back").GetComponent<ButtonVR>().ClickEvents.Invoke();
             StandIn.Frame();
             Assert.Equal(0, loot.Subject.childCount);
         }

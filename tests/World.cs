@@ -142,6 +142,15 @@ namespace Tests
             Run(1);
         }
 
+        /// <summary>Opens a menu panel and waits until it is shown and takes the pointer.</summary>
+        protected static Block_UI_object Open(Menu_Manager menu, string panel)
+        {
+            Block_UI_object next = Find<Block_UI_object>(panel);
+            menu.StateUpdate(next);
+            Until(() => menu.current == next && Ready(next));
+            return next;
+        }
+
         /// <summary>Every element of the panel that takes the pointer is interactive.</summary>
         protected static bool Ready(Block_UI_object panel)
         {

@@ -15,10 +15,10 @@ public class SetStartSettings : MonoBehaviour {
     void Start()
     {
         var cultureInfo = LanguageManager.Instance.GetDeviceCultureIfSupported();
-        string lang = cultureInfo.languageCode;
+        string lang = cultureInfo == null ? "en" : cultureInfo.languageCode;
 
-        // Falls back to English when the device language has no culture entry; a saved language
-        // always wins over either.
+        // Falls back to English when the device language is not supported or has no culture entry;
+        // a saved language always wins over either.
         string notUnifiedLang = LanguageManager.Instance.GetCultureInfo(lang) == null ? "en" : lang;
 
         LanguageManager.Instance.ChangeLanguage(PlayerPrefs.GetString("language", notUnifiedLang));

@@ -33,6 +33,20 @@ namespace Tests
         }
 
         [Fact]
+        public void AnUnsupportedDeviceLanguageKeepsTheSavedOne()
+        {
+            CultureInfo ui = CultureInfo.CurrentUICulture;
+            CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
+            try
+            {
+                PlayerPrefs.SetString("language", "ru");
+                Behind();
+                Assert.Equal("ru", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
+            }
+            finally { CultureInfo.CurrentUICulture = ui; }
+        }
+
+        [Fact]
         public void ScenesLoadAsynchronouslyAndKeepOnlyTheKeptObject()
         {
             GameObject kept = Behind();

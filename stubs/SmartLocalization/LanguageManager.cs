@@ -75,10 +75,10 @@ namespace SmartLocalization
             return key != null && texts.TryGetValue(key, out string value) ? value : null;
         }
 
-        /// <summary>The device's language.</summary>
+        /// <summary>The device's language when it has a file, else null.</summary>
         public SmartCultureInfo GetDeviceCultureIfSupported()
         {
-            return new SmartCultureInfo(CultureInfo.CurrentUICulture.TwoLetterISOLanguageName);
+            return GetCultureInfo(CultureInfo.CurrentUICulture.TwoLetterISOLanguageName);
         }
 
         /// <summary>The culture of a language that has a file, else null.</summary>

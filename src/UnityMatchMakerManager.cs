@@ -26,6 +26,7 @@ public class UnityMatchMakerManager : NetworkManager
 	/// stop, so one enqueue runs per session.
 	/// </summary>
 	bool serverAdded = false;
+	Coroutine enqueue;
 
 	public override void OnServerAddPlayer(NetworkConnection conn, short playerControllerId)
 	{
@@ -34,7 +35,7 @@ public class UnityMatchMakerManager : NetworkManager
 			if (onUserConnected != null)
 				onUserConnected(numPlayers.ToString());
 			// The hosting side is reported as player 1 once a second player joins.
-			StartCoroutine(EnqueueMatch(1));
+			enqueue = StartCoroutine(EnqueueMatch(1));
 			serverAdded = true;
 		}
 		base.OnServerAddPlayer(conn, playerControllerId);
@@ -43,7 +44,7 @@ public class UnityMatchMakerManager : NetworkManager
 	IEnumerator EnqueueMatch(int playerID)
 	{
 		yield return new WaitForSeconds(0.1f);
-		// Polls every 0.5 s until two players are present; with no second player it keeps waiting.
+		// Polls every 0.5 s until two players are present, or until the server stops.
 		while (numPlayers < 2)
 		{
 			yield return waitEnqune;
@@ -119,6 +120,8 @@ public class UnityMatchMakerManager : NetworkManager
 	public override void OnStopServer()
 	{
 		serverAdded = false;
+		// Stops this session's enqueue, so it cannot report the next session's match as well.
+		if (enqueue != null) StopCoroutine(enqueue);
 		if (onServerStop != null)
 			onServerStop();
 		base.OnStopServer();

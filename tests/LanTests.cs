@@ -84,5 +84,28 @@ namespace Tests
                 Assert.Equal(0, listener.Available);
             }
         }
+
+        [Fact]
+        public void AHostThatStopsAndHostsAgainReportsTheSecondPlayerOnce()
+        {
+            Menu_Manager menu = Menu();
+            SocketsDiscovery discovery = GameObject.FindObjectOfType<SocketsDiscovery>();
+            Example.Assets.Set(discovery, "port", FreePort());
+            Open(menu, "Online");
+            var search = GameObject.FindObjectOfType<MultiplayerGameSearchingVisual>();
+            var unet = GameObject.FindObjectOfType<UnityMatchMakerManager>();
+            Press(search.LanButton);
+            Run(discovery.SearchTime + 1.5f);
+            search.StartLocalMatch();
+            search.StartLocalMatch();
+            Run(discovery.SearchTime + 1.5f);
+            Assert.Equal(1, unet.numPlayers);
+
+            int found = 0;
+            unet.onGameFound += n => found++;
+            unet.OnServerAddPlayer(new NetworkConnection(), 0);
+            Run(1);
+            Assert.Equal(1, found);
+        }
     }
 }

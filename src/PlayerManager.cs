@@ -286,6 +286,8 @@ public class PlayerManager : MonoBehaviour
         index += 2;
 
         freQ[0].ToByte().CopyTo(data, index);
+        // Taken at once, so a second ask before this player's data arrives gets another slot.
+        freQ.RemoveAt(0);
         index += 4;
 
         currentTime.ToByte().CopyTo(data, index);
@@ -322,9 +324,8 @@ public class PlayerManager : MonoBehaviour
     }
     void SendMy()
     {
-        // Seven 4-byte ints followed by the name. The array is sized by the name's character
-        // count, so this assumes ToByte yields one byte per character.
-        byte[] data = new byte[(4 * 7 ) + NetworkingUnion.Instance.NetworkName.Length];
+        // Seven 4-byte ints followed by the name's bytes.
+        byte[] data = new byte[(4 * 7 ) + NetworkingUnion.Instance.NetworkName.ToByte().Length];
         int index = 0;
         ((int)UniversalData.LeftWeapon).ToByte().CopyTo(data, index);
         index += 4;

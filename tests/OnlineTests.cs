@@ -59,7 +59,11 @@ namespace Tests
             Assert.Equal(stopped, search.timerVisualNet.text);
 
             search.StartMultiplayerMatch();
-            Run(2);
+            Run(0.5f);
+            search.StartMultiplayerMatch();
+            search.StartMultiplayerMatch();
+            Run(2.2f);
+            Assert.Equal("0:02 waiting for an opponent", search.timerVisualNet.text);
             Matched(Rival);
             Assert.True(NetworkingUnion.IsOnline);
             Assert.False(NetworkingUnion.IsServer);
@@ -140,6 +144,7 @@ namespace Tests
         [Fact]
         public void TheClientTakesItsSlotAndThePlayersAreExchangedMovedAndHurt()
         {
+            PlatformStandIn.LoggedInUser = new User { ID = 1001, OculusID = "Игрок" };
             PlayerController me = Client();
             var ask = Sent().Single(m => m.Item2 == gameAction.ask);
             Assert.Equal(me.ID, ask.Item1);
@@ -151,12 +156,12 @@ namespace Tests
             Run(1);
             Assert.Equal("2:29", GameObject.FindObjectOfType<PlayerManager>().TimeOut.text);
             byte[] mine = Sent().Single(m => m.Item2 == gameAction.inicialization).Item3;
-            Assert.Equal(Player(0, 0, 100, 1, "Player_One").Take(16), mine.Take(16));
-            Assert.Equal("Player_One", mine.ToString(28));
+            Assert.Equal(Player(0, 0, 100, 1, "Игрок").Take(16), mine.Take(16));
+            Assert.Equal("Игрок", mine.ToString(28));
 
-            Receive(Message(1, RivalId, gameAction.inicialization, Player(2, 3, 80, 0, "Rival")));
+            Receive(Message(1, RivalId, gameAction.inicialization, Player(2, 3, 80, 0, "Соперник")));
             var rival = (EnemyController)PlayerManager.GetPlayerFromID(RivalId);
-            Assert.Equal("Rival", rival.playerData.nickName);
+            Assert.Equal("Соперник", rival.playerData.nickName);
             Assert.Equal(80, rival.playerData.hp);
             Assert.Equal(Universal.SpauteRotation[0], rival.transform.rotation);
             Assert.Single(Sent(), m => m.Item2 == gameAction.inicialization);
@@ -227,6 +232,18 @@ namespace Tests
             Assert.Equal(RivalId, answer.ToUshort(0));
             Assert.Equal(1, answer.ToInt(2));
             Assert.InRange(answer.ToInt(6), 178, 180);
+            Receive(Message(1, RivalId + 1, gameAction.ask));
+            Assert.Equal(2, Sent().Single(m => m.Item2 == gameAction.answer).Item3.ToInt(2));
+        }
+
+        [Fact]
+        public void APeerThatClosesLeavesNoPlayerCounted()
+        {
+            Client();
+            PlatformStandIn.ChangePeerState(Rival.ID, PeerConnectionState.Closed);
+            StandIn.Frame();
+            Assert.False(NetworkingUnion.IsOnline);
+            Assert.Equal(0, NetworkingUnion.Instance.PlayersCount);
         }
 
         [Fact]

@@ -14,6 +14,7 @@ public class NetworkingUnion : MonoBehaviour
     int playerID;
     int timeGameSearch;//время поиска игры
     bool gameSearch;
+    Coroutine waitSearch;
     int onlinePlayersCount;
 
     bool isOnline;
@@ -203,7 +204,8 @@ public class NetworkingUnion : MonoBehaviour
     /// <summary>
     /// Runs once per second while a search is active: it reports the current count first, so
     /// listeners see 0 at once, then waits one second and increments. It restarts itself only while
-    /// gameSearch is true, so clearing the flag stops it at the next tick.
+    /// gameSearch is true, so clearing the flag stops it at the next tick; CancelSearch stops it at
+    /// once, so a search started within that second runs alone.
     /// </summary>
     IEnumerator WaitSearch()
     {
@@ -222,7 +224,7 @@ public class NetworkingUnion : MonoBehaviour
                 onLoadOflineScene();
 
          
-                StartCoroutine(WaitSearch());
+                waitSearch = StartCoroutine(WaitSearch());
 
 
            
@@ -247,6 +249,7 @@ public class NetworkingUnion : MonoBehaviour
     {
         timeGameSearch = 0;
         gameSearch = false;
+        if (waitSearch != null) StopCoroutine(waitSearch);
         Oculus.Platform.Matchmaking.Cancel();
     }
 
@@ -276,7 +279,7 @@ public class NetworkingUnion : MonoBehaviour
         isLocalGame = false;
             timeGameSearch = 0;
             gameSearch = true;
-            StartCoroutine(WaitSearch());
+            waitSearch = StartCoroutine(WaitSearch());
 
       
         if (isLocalGame)
@@ -299,7 +302,7 @@ public class NetworkingUnion : MonoBehaviour
         KillAllGame();
         timeGameSearch = 0;
         gameSearch = true;
-        StartCoroutine(WaitSearch());
+        waitSearch = StartCoroutine(WaitSearch());
         isLocalGame = true;
         socketDiscovery.StartLocalGame();
     }
@@ -405,8 +408,8 @@ public class NetworkingUnion : MonoBehaviour
         if(onClientDisconnect!=null)
             onClientDisconnect(user);
 
-        KillAllGame();
         onlinePlayersCount--;
+        KillAllGame();
     }
 
     private void ClientConnect(string user)
@@ -540,21 +543,21 @@ namespace UnionUltils
         /// </summary>
         public static byte[] ToByte(this string st)
         {
-            return Encoding.ASCII.GetBytes(st);
+            return Encoding.UTF8.GetBytes(st);
         }
         /// <summary>
         /// Преобразование массива битов в строку начиная с определенной позиции в битах
         /// </summary>
         public static string ToString(this byte[] data, int position)
         {
-            return Encoding.ASCII.GetString(data, position, data.Length - position);
+            return Encoding.UTF8.GetString(data, position, data.Length - position);
         }
         /// <summary>
         /// Преобразование массива битов в строку определенной длины начиная с определенной позиции в битах
         /// </summary>
         public static string ToString(this byte[] data, int startPos, int count)
         {
-            return Encoding.ASCII.GetString(data, startPos, count);
+            return Encoding.UTF8.GetString(data, startPos, count);
         }
         /// <summary>
         /// Преобразование массива векторов в массив битов

@@ -132,6 +132,9 @@ public class Menu_Manager : MonoBehaviour
 
     private void SetBlock(Block_UI_object _next)
     {
+        // After HideElements nothing is shown: the next block stands in for the hidden one, whose
+        // return has already ended, so it comes straight in.
+        if (current == null) current = _next;
         current.Interactive = false;
         next = _next;
         animAction = Action_UI.reback;

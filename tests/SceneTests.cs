@@ -146,6 +146,11 @@ namespace Tests
             Until(() => Ready(main), 2);
             Assert.False(Menu_Manager.BACK_FROM_HISTORY());
             Assert.Equal("Menu", StandIn.ActiveScene);
+
+            menu.HideElements();
+            Until(() => menu.current == null, 2);
+            menu.ShowLoading();
+            Until(() => menu.current == menu.loader && Ready(menu.loader), 2);
         }
 
         [Fact]

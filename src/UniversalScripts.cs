@@ -471,10 +471,10 @@ public static class UniversalData
         };
 
         string bootsString = PlayerPrefs.GetString("BotsTree", null);
-        // If the tree was never loaded, or nothing is stored, a fresh tree from the Bots asset is
-        // exported instead.
-        if (bootsTree == null || bootsString == null || bootsString == string.Empty) bootsTree = new BooleanTree(Bots.Instance);
-        data.botsComplate = bootsTree.ToString();
+        // If nothing is stored, a fresh tree from the Bots asset is exported instead; a stored tree
+        // that was never loaded is read first.
+        if (bootsString == null || bootsString == string.Empty) bootsTree = new BooleanTree(Bots.Instance);
+        data.botsComplate = GetBots.ToString();
 
         return data;
     }

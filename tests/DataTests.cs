@@ -113,6 +113,7 @@ namespace Tests
             Assert.Equal(WeaponType.Pistol, UniversalData.LeftWeapon);
             Restart();
             Example.Assets.Settings.Inicializate();
+            Assert.Equal(ActionState.reback, BooleanTree.ToData(UniversalData.GetData().botsComplate).GetBotState(BotsID.Bot_9));
             Assert.Equal(ActionState.forward, State(BotsID.Bot_10));
             Assert.Equal(ActionState.reback, State(BotsID.Bot_9));
         }

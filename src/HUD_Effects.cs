@@ -22,7 +22,7 @@ public class LineTimer
             if (t >= 1f)
             {
                 Work = false;
-                _action(0f);
+                if (_action != null) _action(0f);
             }
             if (_action != null)
             {

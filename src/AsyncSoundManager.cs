@@ -47,7 +47,7 @@ public class AsyncSoundManager : MonoBehaviour {
 				// Cleared first so Update starts only one load while the next clip is still
 				// loading.
 				play = false;
-				StartCoroutine(LoadNext());
+				loadRoutine = StartCoroutine(LoadNext());
 			}
 		}
 	}
@@ -58,7 +58,7 @@ public class AsyncSoundManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Stops a pending first load so two loads never race for musicPlayer, then restarts from the
+    /// Stops a pending load so two loads never race for musicPlayer, then restarts from the
     /// first track of the package.
     /// </summary>
     public void LoadClip()
@@ -102,8 +102,8 @@ public class AsyncSoundManager : MonoBehaviour {
         musicPlayer.clip = request.asset as AudioClip;
         musicPlayer.Play();
         // play stays false until playback has really begun; otherwise Update would see isPlaying
-        // false and skip ahead.
-        while (!musicPlayer.isPlaying)
+        // false and skip ahead. With no clip nothing begins, so Update skips to the next one.
+        while (musicPlayer.clip != null && !musicPlayer.isPlaying)
             yield return null;
         play = true;
     }
@@ -118,7 +118,7 @@ public class AsyncSoundManager : MonoBehaviour {
 
 		musicPlayer.clip = request.asset as AudioClip;
 		musicPlayer.Play();
-        while (!musicPlayer.isPlaying)
+        while (musicPlayer.clip != null && !musicPlayer.isPlaying)
             yield return null;
         play = true;
 	}

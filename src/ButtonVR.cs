@@ -186,6 +186,9 @@ public class ButtonVR : MonoBehaviour, VR_UI_interface {
         // The click sound plays once per press, even if Click is called again while already going
         // down.
         if (clickAction != Action_UI.forward) { //если действие не стартовало
+            // A press that comes while the last one returns (tScale still past 2) starts at the
+            // click point, so its ClickEvents fire.
+            if (tScale > 2f) tScale = 1f;
             Animate = true;
             MenuUniversalController.ClickPlay();
         }

@@ -21,10 +21,8 @@ public class ItemScoreBoard : MonoBehaviour {
 
     public UserCompact Data {
         set {
-            // Names longer than lengthName are cut to 18, not to lengthName, so with the default
-            // 12 a 15-character name is cut to 18 and stays whole.
             if (value.name.Length > lengthName) { //усекание имени
-                _name.text = Universal.CutText(value.name, 18);
+                _name.text = Universal.CutText(value.name, lengthName);
             } else {
                 _name.text = value.name;
             }

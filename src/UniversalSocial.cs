@@ -113,7 +113,7 @@ public class UniversalSocial
 		}
 		else
 		{
-			Leaderboards.GetEntries(LeaderBoard_ID_WIN, couuntRow, LeaderboardFilterType.None, LeaderboardStartAt.Top).
+			Leaderboards.GetEntries(LeaderBoard_ID_WIN, couuntRow, LeaderboardFilterType.None, FromTop ? LeaderboardStartAt.Top : LeaderboardStartAt.CenteredOnViewer).
 			OnComplete(ComplateLoad);
 
 		}
@@ -474,6 +474,7 @@ public class UniversalSocial
 		//---------------------------------------Использовать неотработанные покупки---------
 		IAP.GetViewerPurchases().OnComplete(delegate (Message<PurchaseList> data)
 		{
+			if (data.IsError) return;
 			foreach (Purchase p in data.Data)
 			{
 				IAP.ConsumePurchase(p.Sku).OnComplete(

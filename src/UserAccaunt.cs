@@ -244,7 +244,7 @@ public class UserAccaunt : MonoBehaviour {
     {
         RectTransform rect = Instantiate(plane, MotherNews).GetComponent<RectTransform>();
 
-        rect.anchoredPosition = new Vector2( (-DYNews*q), 0);
+        rect.anchoredPosition = new Vector2(0, (-DYNews*q));
         q++;
         rect.localScale = Vector3.one;
         rect.sizeDelta = new Vector2(0, DYNews);

@@ -92,7 +92,7 @@ public class PlayerManager : MonoBehaviour
         else if (!NetworkingUnion.IsServer)
         {
             // Non-server clients ask the server for a slot after a one-second delay.
-            StartCoroutine((waitStart()));
+            StartCoroutine(waitStart());
         }
 
         // Slots 1 to 3 start free.
@@ -351,9 +351,9 @@ public class PlayerManager : MonoBehaviour
     /// </summary>
     void CreateInemy(ushort callerPlayer, byte[] data, int index)
     {
-        int rightWeapon = data.ToInt(index);
-        index += 4;
         int dataLeftWeapon = data.ToInt(index);
+        index += 4;
+        int dataRightWeapon = data.ToInt(index);
         index += 4;
         int dataHP = data.ToInt(index);
         index += 4;
@@ -367,7 +367,7 @@ public class PlayerManager : MonoBehaviour
         index += 4;
         string dataName = data.ToString(index);
 
-        if (!IsSlot(dataMyQ) || !IsWeapon(rightWeapon) || !IsWeapon(dataLeftWeapon))
+        if (!IsSlot(dataMyQ) || !IsWeapon(dataLeftWeapon) || !IsWeapon(dataRightWeapon))
         {
             return;
         }
@@ -385,7 +385,7 @@ public class PlayerManager : MonoBehaviour
 
         p.hud.SetData(dataName, dataHP);
         p.hud.SetLayer(dataMyQ);
-        p.gun.SetGunParams(rightWeapon, dataLeftWeapon);
+        p.gun.SetGunParams(dataLeftWeapon, dataRightWeapon);
         p.ID = callerPlayer;
 
         playersCollection.Add(callerPlayer, p);

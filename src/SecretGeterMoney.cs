@@ -55,26 +55,26 @@ public class SecretGeterMoney : MonoBehaviour, VR_UI_interface
             currentMessage += "U";
             // Compared after each press as a whole string: once a wrong direction is entered it
             // can no longer equal the key, and only the timeout clears it.
-            HaheString();
+            CheckKey();
         }
         if (OVRInput.GetDown(OVRInput.Button.DpadRight, OVRInput.Controller.Active))
         {
             currentMessage += "R";
-            HaheString();
+            CheckKey();
         }
         if (OVRInput.GetDown(OVRInput.Button.DpadDown, OVRInput.Controller.Active))
         {
             currentMessage += "D";
-            HaheString();
+            CheckKey();
         }
         if (OVRInput.GetDown(OVRInput.Button.DpadLeft, OVRInput.Controller.Active))
         {
             currentMessage += "L";
-            HaheString();
+            CheckKey();
         }
     }
 
-    void HaheString()
+    void CheckKey()
     {
         if(currentMessage == key)
         {

@@ -19,9 +19,9 @@ public class SetStartSettings : MonoBehaviour {
 
         // Falls back to English when the device language is not supported or has no culture entry;
         // a saved language always wins over either.
-        string notUnifiedLang = LanguageManager.Instance.GetCultureInfo(lang) == null ? "en" : lang;
+        string supportedLang = LanguageManager.Instance.GetCultureInfo(lang) == null ? "en" : lang;
 
-        LanguageManager.Instance.ChangeLanguage(PlayerPrefs.GetString("language", notUnifiedLang));
+        LanguageManager.Instance.ChangeLanguage(PlayerPrefs.GetString("language", supportedLang));
     }
 
 }

@@ -97,7 +97,7 @@ public static class UniversalAnalytics
     {
         if (UniversalSocial.IsTester) return;
         timeStartFly = System.DateTime.Now;
-        string commonEvent = "Start single game";
+        string commonEvent = UniversalAnalytics.s_StartFree;
 
         Dictionary<string, object> _parameters = new Dictionary<string, object>();
         _parameters.Add("R_Weapon", WeaponsAsset.GetRightWeapon.Lable);
@@ -180,7 +180,6 @@ public static class UniversalAnalytics
     }
     public static void Buy_Weapon(WeaponItem val)
     {
-        if (UniversalSocial.IsTester) return;
         if (UniversalSocial.IsTester) return;
         string eventName = "Buy [weapon]";
 
@@ -383,22 +382,22 @@ public static class UniversalData
     public static void AddFinalResults(int points, int kills, int deads)
     {
         if (UniversalSocial.IsTester) return;
-        int points1 = PlayerPrefs.GetInt("Users_Points", 0);
+        int totalPoints = PlayerPrefs.GetInt("Users_Points", 0);
         // Lifetime points are stored divided by 100 (integer division): 2599 adds 25, 99 adds
         // nothing.
-        points1 += points / 100;
-        PlayerPrefs.SetInt("Users_Points", points1);
+        totalPoints += points / 100;
+        PlayerPrefs.SetInt("Users_Points", totalPoints);
 
-        int kills1 = PlayerPrefs.GetInt("Users_Kills", 0);
-        kills1 += kills;
-        PlayerPrefs.SetInt("Users_Kills", kills1);
+        int totalKills = PlayerPrefs.GetInt("Users_Kills", 0);
+        totalKills += kills;
+        PlayerPrefs.SetInt("Users_Kills", totalKills);
 
-        int deads1 = PlayerPrefs.GetInt("Users_Deads", 0);
-        deads1 += deads;
-        PlayerPrefs.SetInt("Users_Deads", deads1);
+        int totalDeads = PlayerPrefs.GetInt("Users_Deads", 0);
+        totalDeads += deads;
+        PlayerPrefs.SetInt("Users_Deads", totalDeads);
         PlayerPrefs.Save();
 
-        UniversalSocial.Start_PostRecord(points1, kills1, deads1, true);
+        UniversalSocial.Start_PostRecord(totalPoints, totalKills, totalDeads, true);
 
         // Championship totals keep the raw points and live only in memory. They are cast to int
         // when posted.

@@ -151,7 +151,7 @@ public class UniversalSocial
 
 		bool myIn;
 	
-		bool yyyOn = false;
+		bool viewerFound = false;
 		for (int i = 0; i < lel.Count; i++)
 		{
 			// The current user is matched by platform ID, not by name. The matching row also
@@ -162,11 +162,11 @@ public class UniversalSocial
 			{
 				UniversalData.SetData(uc);
 			}
-			yyyOn |= myIn;
+			viewerFound |= myIn;
 			// If the user is not in the top rows, the last top row is dropped and a separate
 			// request centered on the viewer fills its place. For example, 10 requested rows show
 			// 9 leaders plus the user, and the event fires later from LoadMe.
-			if (i == lel.Count - 1 && !yyyOn)
+			if (i == lel.Count - 1 && !viewerFound)
 			{
 				Leaderboards.GetEntries(LeaderBoard_ID_WIN, 1, LeaderboardFilterType.None, LeaderboardStartAt.CenteredOnViewer).
 					OnComplete(LoadMe);
@@ -179,7 +179,7 @@ public class UniversalSocial
 
 		// When the viewer was found, the event fires here. Otherwise LoadMe raises it once the
 		// extra request completes.
-		if (yyyOn)
+		if (viewerFound)
 		{
 			EVENTS(true);
 		}
@@ -279,9 +279,9 @@ public class UniversalSocial
 		// reads it back with those offsets.
 		byte[] bytes = new byte[8];
 		BitConverter.GetBytes(
-			(int)newKills).
+			newKills).
 			CopyTo(bytes, 0);
-		BitConverter.GetBytes((int)newDeads).CopyTo(bytes, 4);
+		BitConverter.GetBytes(newDeads).CopyTo(bytes, 4);
 
 		// The points arrive already in hundreds, as UniversalData keeps them, and are written as
 		// they are.
@@ -400,23 +400,23 @@ public class UniversalSocial
 	public delegate void IAP_PayDelegate(bool succes, int points, int errorCode);
 	public static event IAP_PayDelegate ComplateBuy = null;
 
-	private static string[] levels_pen = new string[]{
+	private static string[] productSKUs = new string[]{
 		"0_monets",
         "1_monets",
         "2_monets" };
 	private delegate string MethodDelegate();
 
-	private static Dictionary<string, ProductCompact> WeaponsAssetCollection = new Dictionary<string, ProductCompact>{
+	private static Dictionary<string, ProductCompact> productCollection = new Dictionary<string, ProductCompact>{
 
-		{levels_pen[0], new ProductCompact () { addPoints=50} },
-		{levels_pen[1], new ProductCompact () { addPoints=100} },
-		{levels_pen[2], new ProductCompact () { addPoints=150}}
+		{productSKUs[0], new ProductCompact () { addPoints=50} },
+		{productSKUs[1], new ProductCompact () { addPoints=100} },
+		{productSKUs[2], new ProductCompact () { addPoints=150}}
 			};
 
 
 	public static ProductCompact GetProduct(int index)
 	{
-		return WeaponsAssetCollection[levels_pen[index]];
+		return productCollection[productSKUs[index]];
 	}
 
 	public static int ProductCount
@@ -424,13 +424,13 @@ public class UniversalSocial
 		get
 		{
 
-			return WeaponsAssetCollection.Count;
+			return productCollection.Count;
 		}
 	}
 
 	public static string GetPrice(int index)
 	{
-		return WeaponsAssetCollection[levels_pen[index]].fPrice;
+		return productCollection[productSKUs[index]].fPrice;
 	}
 
 	public static void StartLoad_IAP_List()
@@ -438,12 +438,12 @@ public class UniversalSocial
 		// This raises the event immediately with whatever prices and points are already in place.
 		// The collection is built at load, so this always fires before the store reply, and a
 		// second event follows on success.
-		if (WeaponsAssetCollection != null)
+		if (productCollection != null)
 		{
 			if (Loaded_IAP != null) Loaded_IAP(true);
 		}
 
-		IAP.GetProductsBySKU(levels_pen).OnComplete(
+		IAP.GetProductsBySKU(productSKUs).OnComplete(
 		delegate (Message<ProductList> data)
 		{
 			if (data.IsError)
@@ -455,14 +455,14 @@ public class UniversalSocial
 			}
 			else
 			{
-				foreach (var weapPrice in data.GetProductList())
+				foreach (var product in data.GetProductList())
 				{
-					// Assumes the store returns only SKUs from levels_pen; any other SKU would
+					// Assumes the store returns only SKUs from productSKUs; any other SKU would
 					// throw a KeyNotFoundException.
-					WeaponsAssetCollection[weapPrice.Sku].fPrice = weapPrice.FormattedPrice;
+					productCollection[product.Sku].fPrice = product.FormattedPrice;
 					// The coin amount shown in the store product name overrides the built-in
 					// default when that name contains a number.
-					WeaponsAssetCollection[weapPrice.Sku].addPoints = GetPoints(weapPrice.Name, WeaponsAssetCollection[weapPrice.Sku].addPoints);
+					productCollection[product.Sku].addPoints = GetPoints(product.Name, productCollection[product.Sku].addPoints);
 
 				}
 				if (Loaded_IAP != null) Loaded_IAP(true);
@@ -487,9 +487,9 @@ public class UniversalSocial
 						else
 						{
 							Debug.Log("[ USE IAP FOR RELOAD: " + p.Sku + " ]");
-							// This assumes the purchase's SKU is a key of WeaponsAssetCollection;
+							// This assumes the purchase's SKU is a key of productCollection;
 							// any other owned SKU would throw a KeyNotFoundException.
-							UniversalData.AddMoney(WeaponsAssetCollection[p.Sku].addPoints);
+							UniversalData.AddMoney(productCollection[p.Sku].addPoints);
 						}
 					});
 
@@ -500,7 +500,7 @@ public class UniversalSocial
 
 	public static void StartBuyProduct(int index)
 	{
-		IAP.LaunchCheckoutFlow(levels_pen[index]).OnComplete(delegate (Message<Purchase> data)
+		IAP.LaunchCheckoutFlow(productSKUs[index]).OnComplete(delegate (Message<Purchase> data)
 		{
 			if (data.IsError)
 			{
@@ -511,10 +511,10 @@ public class UniversalSocial
 			}
 			else
 			{
-				string SKU = levels_pen[index];
+				string SKU = productSKUs[index];
 				Debug.Log("SKU = " + data.GetPurchase().Sku);
 
-				UniversalAnalytics.BuyProdyct( SKU, WeaponsAssetCollection[SKU].fPrice);
+				UniversalAnalytics.BuyProdyct( SKU, productCollection[SKU].fPrice);
 
 				// Coins are reported only after the purchase is consumed, which keeps a consumable
 				// SKU buyable again.
@@ -529,7 +529,7 @@ public class UniversalSocial
 						}
 						else
 						{
-							if (ComplateBuy != null) ComplateBuy(true, WeaponsAssetCollection[SKU].addPoints, 0);
+							if (ComplateBuy != null) ComplateBuy(true, productCollection[SKU].addPoints, 0);
 						}
 					});
 
@@ -571,7 +571,7 @@ public class UniversalSocial
 	public static event loadFreeMoneysAndAddCoint UsedFreeMoney = null;
 
 	private static string[] freeMoneyAII = new string[] { "FREE_MONEY" };
-	private static string[] MONEY_COUNT_WeaponsAsset = new string[] { "free_money_count" };
+	private static string[] MONEY_COUNT_SKU = new string[] { "free_money_count" };
 	private static string USE_MONEY_INFO = "FREE_MONEY_USE";
 
 	private static int addPoints = 0;
@@ -649,12 +649,12 @@ public class UniversalSocial
 
 	private static void LoadCount()
 	{
-		IAP.GetProductsBySKU(MONEY_COUNT_WeaponsAsset).OnComplete(
+		IAP.GetProductsBySKU(MONEY_COUNT_SKU).OnComplete(
 		delegate (Message<ProductList> data)
 		{
 			if (data.IsError)
 			{
-				Universal.ErrorMesage("MONEY_COUNT_WeaponsAsset", data.GetError());
+				Universal.ErrorMesage("MONEY_COUNT_SKU", data.GetError());
 				if (LoadedFreeMonye != null) LoadedFreeMonye(false, 0);
 			}
 			else
@@ -857,7 +857,7 @@ public class UniversalSocial
 			{
 				// The championship counts as running only while the named achievement definition
 				// exists.
-				YesNochampionat(data.Data.Count == 0 ? false : true);
+				YesNochampionat(data.Data.Count != 0);
 			}
 		}
 		);
@@ -1073,7 +1073,7 @@ public class UniversalSocial
 
 		bool myIn;
 
-		bool yyyOn = false;
+		bool viewerFound = false;
 		for (int i = 0; i < lel.Count; i++)
 		{
 			myIn = lel[i].User.ID == CurrentUser.ID;
@@ -1086,8 +1086,8 @@ public class UniversalSocial
 				MyPoseInchampionat = i;
 			}
 
-			yyyOn = yyyOn || myIn;
-			if (i == lel.Count - 1 && !yyyOn)
+			viewerFound = viewerFound || myIn;
+			if (i == lel.Count - 1 && !viewerFound)
 			{
 				// The position is set to the last top row, not the viewer's actual rank. The last
 				// top row is then replaced by the viewer's own entry.
@@ -1101,7 +1101,7 @@ public class UniversalSocial
 			}
 		}
 
-		if (yyyOn)
+		if (viewerFound)
 		{
 			EVENT_SH(true);
 		}
@@ -1152,9 +1152,9 @@ public class UniversalSocial
 	public static void Start_PostChampionShip(int points, int kills, int deads)
 	{
 		byte[] bytes = new byte[8];
-		BitConverter.GetBytes((int)kills).
+		BitConverter.GetBytes(kills).
 			CopyTo(bytes, 0);
-		BitConverter.GetBytes((int)deads).CopyTo(bytes, 4);
+		BitConverter.GetBytes(deads).CopyTo(bytes, 4);
 
 		Leaderboards.WriteEntry(LB_ID_Bonus, points, bytes, true).OnComplete(delegate (Message<bool> msg)
 		{

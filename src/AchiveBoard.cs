@@ -37,8 +37,8 @@ public class AchiveBoard : MonoBehaviour {
             isbObj.Add(a);//фиксируем созданный итем в списке итемов
             a.Data = AchiveAndLeaders.GetAchivie[i];//предоставляем данные 
             RectTransform rt = a.GetComponent<RectTransform>(); //получаем рект элемента
-            // Spacing uses the instance's size before line 39 overwrites it, so each row is placed
-            // one item height below the previous one.
+            // Spacing uses the instance's size before the sizeDelta line below overwrites it, so
+            // each row is placed one item height below the previous one.
             postion.y = -rt.sizeDelta.y * i;
             rt.anchoredPosition = postion;
             rt.localScale = Vector3.one;

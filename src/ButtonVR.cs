@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.Events;
 
 //обработка элемента интерфейса в режиме кнопка
-[RequireComponent(typeof(BoxCollider), typeof(BoxCollider))]
+[RequireComponent(typeof(BoxCollider))]
 public class ButtonVR : MonoBehaviour, VR_UI_interface {
 
     public bool locked;  //заблокированный - мелким

@@ -71,7 +71,7 @@ public class LootBox : MonoBehaviour
 
     private void INC_CurrentObj(GameObject obj, Vector3 currentRotate)
     {
-        curentObj = GameObject.Instantiate(obj) as GameObject;
+        curentObj = GameObject.Instantiate(obj);
         curentObj.transform.parent = Subject;
         curentObj.transform.localPosition = Vector3.zero;
         curentObj.transform.localScale = Vector3.one;

@@ -6,20 +6,10 @@ public class MenuActions : MonoBehaviour
     public bool InMenu;
 
     //Select LANGUAGE
-    private List<string> langList;
+    private List<string> langList = new List<string> { "en", "pt", "es", "ru" };
 
     [Header("ToolTips")]
     public SelectableButton[] botChecker;
-
-    public MenuActions()
-    {
-        List<string> _langList = new List<string>();
-        _langList.Add("en");
-        _langList.Add("pt");
-        _langList.Add("es");
-        _langList.Add("ru");
-        langList = _langList;
-    }
 
     void Awake()
     {

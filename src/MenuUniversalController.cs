@@ -111,7 +111,6 @@ public class MenuUniversalController : MonoBehaviour {
         if (controllerConnected)
         {
             ControllerRotate = OVRInput.GetLocalControllerRotation(R_Connect ? R_m_controller : L_m_controller);
-            if (UniversalSettings.Sensor) m_model.transform.position = R_Connect ? HeadSkeletonMover.GetR_Hand_Position : HeadSkeletonMover.GetL_Hand_Position;
 
             if (UniversalSettings.Sensor)
             {

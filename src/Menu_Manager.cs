@@ -109,7 +109,7 @@ public class Menu_Manager : MonoBehaviour
             SetBlock(HistoryMenu.Peek());
             return true;
         }
-        if (LoadControl.currentLevel == 0)
+        if (LoadControl.currentLevel == LoadControl.GameStateLevel.Game)
         {
             LoadControl.StartLoad_Menu();
             if (NetworkingUnion.IsOnline) NetworkingUnion.Instance.LeaveGame();

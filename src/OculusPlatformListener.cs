@@ -107,7 +107,7 @@ public class OculusPlatformListener : MonoBehaviour {
     void Start()
     {
         
-        Debug.Log("Oculus start"); ;
+        Debug.Log("Oculus start");
         //проверка можно ли приложением пользоваться
         Oculus.Platform.Entitlements.IsUserEntitledToApplication().OnComplete(IsEntitledCallback);
         Debug.Log("IsUserEntitledToApplication complete");

@@ -44,7 +44,7 @@ public class StoreManager : MonoBehaviour
 
     void Start()
     {
-        UniversalSocial.ReadingData += new UniversalSocial.read_save_Data(UpdateStore);
+        UniversalSocial.ReadingData += UpdateStore;
     }
 
     void Update()
@@ -58,7 +58,7 @@ public class StoreManager : MonoBehaviour
 
     void OnDestroy()
     {
-        UniversalSocial.ReadingData -= new UniversalSocial.read_save_Data(UpdateStore);
+        UniversalSocial.ReadingData -= UpdateStore;
     }
 
     public void NextItem(bool isRight)

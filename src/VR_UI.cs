@@ -4,7 +4,7 @@ using UnityEngine;
 /// Forwards hover, leave and click events from the VR pointer to the VR_UI_interface component on
 /// the same object and exposes CanvasGroup alpha.
 /// </summary>
-[RequireComponent(typeof(CanvasGroup), typeof(CanvasGroup))]
+[RequireComponent(typeof(CanvasGroup))]
 public class VR_UI : MonoBehaviour
 {
 
@@ -34,7 +34,7 @@ public class VR_UI : MonoBehaviour
         {
 
             // With no interface component the element reports itself as not interactive.
-            if (obj != null && obj != null)
+            if (obj != null)
                 return obj.Interactive;
             else
                 return false;

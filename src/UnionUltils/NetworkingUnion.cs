@@ -82,7 +82,7 @@ public class NetworkingUnion : MonoBehaviour
         get
         {
             if (!Instance.isOnline) return true;
-            return Instance.playerID == 1 ? true : false;
+            return Instance.playerID == 1;
         }
     }
     /// <summary>
@@ -113,7 +113,7 @@ public class NetworkingUnion : MonoBehaviour
     {
         get
         {
-            return Instance.isLocalGame; ;
+            return Instance.isLocalGame;
         }
     }
 
@@ -197,7 +197,7 @@ public class NetworkingUnion : MonoBehaviour
         oculusListener.onMessageRecieve += DataRecieve;
         oculusListener.onPeerConnected += ClientConnect;
         oculusListener.onPeerDisconnected += ClientDisconnect;
-        oculusListener.onGameFound += JoinRoom; ;
+        oculusListener.onGameFound += JoinRoom;
 
     }
 
@@ -264,7 +264,7 @@ public class NetworkingUnion : MonoBehaviour
         oculusListener.onMessageRecieve -= DataRecieve;
         oculusListener.onPeerConnected -= ClientConnect;
         oculusListener.onPeerDisconnected -= ClientDisconnect;
-        oculusListener.onGameFound -= JoinRoom; ;
+        oculusListener.onGameFound -= JoinRoom;
 
     }
 
@@ -505,7 +505,7 @@ namespace UnionUltils
         /// </summary>
         public static byte[] ToByte(this Vector3 vect)
         {
-            byte[] data = new byte[12];
+            byte[] data = new byte[Universal.FLOAT_SIZE_x3];
             BitConverter.GetBytes(vect.x).CopyTo(data, 0);
             BitConverter.GetBytes(vect.y).CopyTo(data, 4);
             BitConverter.GetBytes(vect.z).CopyTo(data, 8);
@@ -564,7 +564,7 @@ namespace UnionUltils
         /// </summary>
         public static byte[] ToByte(this Vector3[] VA, int arrayLength)
         {
-            byte[] data = new byte[4 * arrayLength * 3];
+            byte[] data = new byte[Universal.FLOAT_SIZE_x3 * arrayLength];
 
             for (int a = 0; a < arrayLength; a++)
             {
@@ -590,7 +590,7 @@ namespace UnionUltils
         /// </summary>
         public static byte[] ToByte(Quaternion[] QA, int arrayLength)
         {
-            byte[] data = new byte[4 * arrayLength * 3];
+            byte[] data = new byte[Universal.FLOAT_SIZE_x3 * arrayLength];
 
             for (int a = 0; a < arrayLength; a++)
             {

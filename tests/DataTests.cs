@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 6 (the bot tree), 7 and 8 (the coin rules) and the record of job 10, on the game's own data classes.</summary>
+    /// <summary>The bot tree, the coin rules and the cloud record, on the game's own data classes.</summary>
     public class DataTests : World
     {
         public DataTests() { Example.Assets.Settings.Inicializate(); }

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 19: LAN play through SocketsDiscovery and the UNet stand-in, announced on 127.0.0.1.</summary>
+    /// <summary>LAN play through SocketsDiscovery and the UNet stand-in, announced on 127.0.0.1.</summary>
     public class LanTests : World
     {
         static int FreePort()

@@ -8,7 +8,7 @@ using Random = UnityEngine.Random;
 
 namespace Tests
 {
-    /// <summary>Jobs 15 (an offline match against a bot) and 16 (the TAB board), and the rules of a hit.</summary>
+    /// <summary>An offline match against a bot, the TAB board, and the rules of a hit.</summary>
     public class MatchTests : World
     {
         static PlayerController Me { get { return PlayerManager.GetMainPlayer; } }

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 21 (music and sounds), 22 (sky), 23 (screenshots and slow time) and 25 (analytics).</summary>
+    /// <summary>Music and sounds, the sky, screenshots and slow time, and analytics.</summary>
     public class MediaTests : World
     {
         [Fact]

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 3 (the VR pointer), 4's Back press, 5 (languages) and 20 (secret coins), through the Menu scene.</summary>
+    /// <summary>The VR pointer, the Back press, languages and secret coins, through the Menu scene.</summary>
     public class MenuTests : World
     {
         [Fact]

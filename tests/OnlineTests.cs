@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 17 (online search) and 18 (the online match), the remote side played by the test.</summary>
+    /// <summary>Online search and the online match, the remote side played by the test.</summary>
     public class OnlineTests : World
     {
         static readonly User Rival = new User { ID = 2002, OculusID = "Rival" };

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 9 to 14: the menu's account side on the Oculus Platform stand-in.</summary>
+    /// <summary>The menu's account side on the Oculus Platform stand-in.</summary>
     public class PlatformTests : World
     {
         static readonly User Player = new User { ID = 1001, OculusID = "Player_One" };

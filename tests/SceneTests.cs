@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 1 (the start), 2 (scene flow) and 4 (menu panels), and the engine rules they rest on.</summary>
+    /// <summary>The start, scene flow and menu panels, and the engine rules they rest on.</summary>
     public class SceneTests : World
     {
         [Fact]

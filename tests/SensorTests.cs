@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 24: the VicoVR sensor mode, the sensor played by the test.</summary>
+    /// <summary>The VicoVR sensor mode, the sensor played by the test.</summary>
     public class SensorTests : World
     {
         [Fact]

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 7 (the weapon store) and 8 (the loot box), through the Menu scene's buttons.</summary>
+    /// <summary>The weapon store and the loot box, through the Menu scene's buttons.</summary>
     public class StoreTests : World
     {
         [Fact]

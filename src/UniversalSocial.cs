@@ -400,23 +400,23 @@ public class UniversalSocial
 	public delegate void IAP_PayDelegate(bool succes, int points, int errorCode);
 	public static event IAP_PayDelegate ComplateBuy = null;
 
-	private static string[] productSKUs = new string[]{
+	private static string[] levels_pen = new string[]{
 		"0_monets",
         "1_monets",
         "2_monets" };
 	private delegate string MethodDelegate();
 
-	private static Dictionary<string, ProductCompact> productCollection = new Dictionary<string, ProductCompact>{
+	private static Dictionary<string, ProductCompact> WeaponsAssetCollection = new Dictionary<string, ProductCompact>{
 
-		{productSKUs[0], new ProductCompact () { addPoints=50} },
-		{productSKUs[1], new ProductCompact () { addPoints=100} },
-		{productSKUs[2], new ProductCompact () { addPoints=150}}
+		{levels_pen[0], new ProductCompact () { addPoints=50} },
+		{levels_pen[1], new ProductCompact () { addPoints=100} },
+		{levels_pen[2], new ProductCompact () { addPoints=150}}
 			};
 
 
 	public static ProductCompact GetProduct(int index)
 	{
-		return productCollection[productSKUs[index]];
+		return WeaponsAssetCollection[levels_pen[index]];
 	}
 
 	public static int ProductCount
@@ -424,13 +424,13 @@ public class UniversalSocial
 		get
 		{
 
-			return productCollection.Count;
+			return WeaponsAssetCollection.Count;
 		}
 	}
 
 	public static string GetPrice(int index)
 	{
-		return productCollection[productSKUs[index]].fPrice;
+		return WeaponsAssetCollection[levels_pen[index]].fPrice;
 	}
 
 	public static void StartLoad_IAP_List()
@@ -438,12 +438,12 @@ public class UniversalSocial
 		// This raises the event immediately with whatever prices and points are already in place.
 		// The collection is built at load, so this always fires before the store reply, and a
 		// second event follows on success.
-		if (productCollection != null)
+		if (WeaponsAssetCollection != null)
 		{
 			if (Loaded_IAP != null) Loaded_IAP(true);
 		}
 
-		IAP.GetProductsBySKU(productSKUs).OnComplete(
+		IAP.GetProductsBySKU(levels_pen).OnComplete(
 		delegate (Message<ProductList> data)
 		{
 			if (data.IsError)
@@ -455,14 +455,14 @@ public class UniversalSocial
 			}
 			else
 			{
-				foreach (var product in data.GetProductList())
+				foreach (var weapPrice in data.GetProductList())
 				{
-					// Assumes the store returns only SKUs from productSKUs; any other SKU would
+					// Assumes the store returns only SKUs from levels_pen; any other SKU would
 					// throw a KeyNotFoundException.
-					productCollection[product.Sku].fPrice = product.FormattedPrice;
+					WeaponsAssetCollection[weapPrice.Sku].fPrice = weapPrice.FormattedPrice;
 					// The coin amount shown in the store product name overrides the built-in
 					// default when that name contains a number.
-					productCollection[product.Sku].addPoints = GetPoints(product.Name, productCollection[product.Sku].addPoints);
+					WeaponsAssetCollection[weapPrice.Sku].addPoints = GetPoints(weapPrice.Name, WeaponsAssetCollection[weapPrice.Sku].addPoints);
 
 				}
 				if (Loaded_IAP != null) Loaded_IAP(true);
@@ -487,9 +487,9 @@ public class UniversalSocial
 						else
 						{
 							Debug.Log("[ USE IAP FOR RELOAD: " + p.Sku + " ]");
-							// This assumes the purchase's SKU is a key of productCollection;
+							// This assumes the purchase's SKU is a key of WeaponsAssetCollection;
 							// any other owned SKU would throw a KeyNotFoundException.
-							UniversalData.AddMoney(productCollection[p.Sku].addPoints);
+							UniversalData.AddMoney(WeaponsAssetCollection[p.Sku].addPoints);
 						}
 					});
 
@@ -500,7 +500,7 @@ public class UniversalSocial
 
 	public static void StartBuyProduct(int index)
 	{
-		IAP.LaunchCheckoutFlow(productSKUs[index]).OnComplete(delegate (Message<Purchase> data)
+		IAP.LaunchCheckoutFlow(levels_pen[index]).OnComplete(delegate (Message<Purchase> data)
 		{
 			if (data.IsError)
 			{
@@ -511,10 +511,10 @@ public class UniversalSocial
 			}
 			else
 			{
-				string SKU = productSKUs[index];
+				string SKU = levels_pen[index];
 				Debug.Log("SKU = " + data.GetPurchase().Sku);
 
-				UniversalAnalytics.BuyProdyct( SKU, productCollection[SKU].fPrice);
+				UniversalAnalytics.BuyProdyct( SKU, WeaponsAssetCollection[SKU].fPrice);
 
 				// Coins are reported only after the purchase is consumed, which keeps a consumable
 				// SKU buyable again.
@@ -529,7 +529,7 @@ public class UniversalSocial
 						}
 						else
 						{
-							if (ComplateBuy != null) ComplateBuy(true, productCollection[SKU].addPoints, 0);
+							if (ComplateBuy != null) ComplateBuy(true, WeaponsAssetCollection[SKU].addPoints, 0);
 						}
 					});
 

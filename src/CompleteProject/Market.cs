@@ -37,8 +37,8 @@ namespace CompleteProject
 
         void Start()
         {
-            UniversalSocial.Loaded_IAP += IAP_Loaded;
-            UniversalSocial.ComplateBuy += BuyComplate;
+            UniversalSocial.Loaded_IAP += new UniversalSocial.IAPDelegate(IAP_Loaded);
+            UniversalSocial.ComplateBuy += new UniversalSocial.IAP_PayDelegate(BuyComplate);
             if (full_product_0 == null || full_product_0 == string.Empty)
             {
                 UniversalSocial.StartLoad_IAP_List();
@@ -58,8 +58,8 @@ namespace CompleteProject
 
         void OnDestroy()
         {
-            UniversalSocial.Loaded_IAP -= IAP_Loaded;
-            UniversalSocial.ComplateBuy -= BuyComplate;
+            UniversalSocial.Loaded_IAP -= new UniversalSocial.IAPDelegate(IAP_Loaded);
+            UniversalSocial.ComplateBuy -= new UniversalSocial.IAP_PayDelegate(BuyComplate);
             LanguageManager.Instance.OnChangeLanguage -= UpdateText;
         }
 

@@ -325,7 +325,8 @@ public class PlayerManager : MonoBehaviour
     void SendMy()
     {
         // Seven 4-byte ints followed by the name's bytes.
-        byte[] data = new byte[(4 * 7 ) + NetworkingUnion.Instance.NetworkName.ToByte().Length];
+        byte[] name = NetworkingUnion.Instance.NetworkName.ToByte();
+        byte[] data = new byte[(4 * 7 ) + name.Length];
         int index = 0;
         ((int)UniversalData.LeftWeapon).ToByte().CopyTo(data, index);
         index += 4;
@@ -341,7 +342,7 @@ public class PlayerManager : MonoBehaviour
         index += 4;
         mainPlayer.playerData.deads.ToByte().CopyTo(data, index);
         index += 4;
-        NetworkingUnion.Instance.NetworkName.ToByte().CopyTo(data, index);
+        name.CopyTo(data, index);
 
         SendData(gameAction.inicialization, data, true);
     }
